@@ -1,0 +1,9 @@
+/// <summary>
+/// Standard is 0, so it is the value an unset field of this type holds.
+/// </summary>
+public enum CellBounceBackTimingType
+{
+	Standard,
+	Quick,
+	Slow
+}

@@ -1,0 +1,11 @@
+namespace GooglePlayGames.BasicApi
+{
+	public enum DataSource
+	{
+		/// <summary>
+		/// ReadCacheOrNetwork is 0 and so is the default.
+		/// </summary>
+		ReadCacheOrNetwork,
+		ReadNetworkOnly
+	}
+}

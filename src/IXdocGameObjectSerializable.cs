@@ -1,0 +1,9 @@
+using Shared;
+
+/// <summary>
+/// This adds a hook that receives the level playground after loading.
+/// </summary>
+public interface IXdocGameObjectSerializable : IXdocSerializable
+{
+	void InitAfterLoad(LevelPlaygroundScript levelPlayground);
+}

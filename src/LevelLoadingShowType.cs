@@ -1,0 +1,9 @@
+/// <summary>
+/// InitPlain is 0 and so is the default.
+/// </summary>
+public enum LevelLoadingShowType
+{
+	InitPlain,
+	InitRandomLoadingTip,
+	InitPlainNoProgress
+}

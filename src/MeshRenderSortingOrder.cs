@@ -1,0 +1,19 @@
+using UnityEngine;
+
+[RequireComponent(typeof(MeshRenderer))]
+public class MeshRenderSortingOrder : MonoBehaviour
+{
+	public int sortingOrder;
+
+	/// <summary>
+	/// Applied once in Awake. Changing sortingOrder later has no effect.
+	/// </summary>
+	protected void Awake()
+	{
+		MeshRenderer component = GetComponent<MeshRenderer>();
+		if (component != null)
+		{
+			component.sortingOrder = sortingOrder;
+		}
+	}
+}

@@ -1,0 +1,165 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using Shared;
+using System.Linq;
+
+[System.Serializable]
+public class PlayerProgressLevelInfo
+{
+    public string levelName;
+    public int starsCount;
+    public int maxScore;
+    public float maxAccuracy;
+    public int minMoves;
+
+    public DateTime lastPlayTime;
+    public int playedSecondsSum;
+    public int playedCountFail;
+    public int playedCountSuccess;
+    public int levelBonusSuccess;
+
+    public PlayerProgressLevelInfo()
+    {
+    }
+
+    /// <summary>
+    /// Every field except levelBonusSuccess must be present with the cast type, or the cast fails;
+    /// levelBonusSuccess defaults to 0 so documents written without it still load.
+    /// </summary>
+    public PlayerProgressLevelInfo(XdocObject xdocObject)
+    {
+        levelName = (string)xdocObject["levelName"];
+        starsCount = (int)xdocObject["starsCount"];
+        maxAccuracy = (float)xdocObject["maxAccuracy"];
+        maxScore = (int)xdocObject["maxScore"];
+        minMoves = (int)xdocObject["minMoves"];
+        lastPlayTime = (DateTime)xdocObject["lastPlayTime"];
+        playedSecondsSum = (int)xdocObject["playedSecondsSum"];
+        playedCountSuccess = (int)xdocObject["playedCountSuccess"];
+        playedCountFail = (int)xdocObject["playedCountFail"];
+
+        if (xdocObject.ContainsKey("levelBonusSuccess"))
+            levelBonusSuccess = (int)xdocObject["levelBonusSuccess"];
+        else
+            levelBonusSuccess = 0;
+    }
+
+    /// <summary>
+    /// Total attempts, e.g. 2 fails and 3 successes give 5.
+    /// </summary>
+    public int playedCount
+    {
+        get
+        {
+            return playedCountFail + playedCountSuccess;
+        }
+    }
+
+    public bool isDoneSuccess
+    {
+        get
+        {
+            return playedCountSuccess > 0;
+        }
+    }
+
+    /// <summary>
+    /// Writes the same keys the reading constructor expects, always including levelBonusSuccess.
+    /// </summary>
+    public void SerializeToXdoc(XdocObject xdocObject)
+    {
+        xdocObject["levelName"] = levelName;
+        xdocObject["starsCount"] = starsCount;
+        xdocObject["maxAccuracy"] = maxAccuracy;
+        xdocObject["maxScore"] = maxScore;
+        xdocObject["minMoves"] = minMoves;
+        xdocObject["lastPlayTime"] = lastPlayTime;
+        xdocObject["playedSecondsSum"] = playedSecondsSum;
+        xdocObject["playedCountSuccess"] = playedCountSuccess;
+        xdocObject["playedCountFail"] = playedCountFail;
+        xdocObject["levelBonusSuccess"] = levelBonusSuccess;
+    }
+
+    /// <summary>
+    /// Shallow copy; all fields are values or strings, so the clone shares no mutable state.
+    /// </summary>
+    public PlayerProgressLevelInfo Clone()
+    {
+        return (PlayerProgressLevelInfo)this.MemberwiseClone();
+    }
+}
+
+[System.Serializable]
+public class PlayerProgressInfo
+{
+    public int newSystemCheckStarsCount;
+    public PlayerProgressLevelInfo[] levels;
+
+    public PlayerProgressInfo()
+    {
+    }
+
+    /// <summary>
+    /// Returns the entry for the name, appending a new empty entry when none exists, so the result
+    /// is never null; levels must not be null.
+    /// </summary>
+    public PlayerProgressLevelInfo FoceLevelInfo(string levelName)
+    {
+        var findParameter = levels.FirstOrDefault(o => o.levelName == levelName);
+        if (findParameter == null)
+        {
+            findParameter = new PlayerProgressLevelInfo { levelName = levelName };
+            levels = levels.Union(new[] { findParameter }).ToArray();
+        }
+
+        return findParameter;
+    }
+
+    /// <summary>
+    /// Unlike FoceLevelInfo, returns null when the level has no entry.
+    /// </summary>
+    public PlayerProgressLevelInfo FindLevelInfo(string levelName)
+    {
+        return levels.FirstOrDefault(o => o.levelName == levelName);
+    }
+
+    /// <summary>
+    /// Reads a header document first, then exactly levelsCount level documents in order; this must
+    /// mirror XdocSerialize.
+    /// </summary>
+    public void XdocDeserialize(XdocReader xdocReader)
+    {
+        var mainXdocObject = xdocReader.DecodeDocument();
+        var levelsLen = (int)mainXdocObject["levelsCount"];
+        newSystemCheckStarsCount = (int)mainXdocObject["newSystemCheckStarsCount"];
+
+        var levelsList = new List<PlayerProgressLevelInfo>();
+
+        for (var i = 0; i < levelsLen; i++)
+        {
+            var xdocObject = xdocReader.DecodeDocument();
+            levelsList.Add(new PlayerProgressLevelInfo(xdocObject));
+        }
+
+        levels = levelsList.ToArray();
+    }
+
+    /// <summary>
+    /// Header with the level count goes first so the reader knows how many level documents follow.
+    /// </summary>
+    public void XdocSerialize(XdocWriter xdocWriter)
+    {
+        var mainXdocObject = new XdocObject();
+        mainXdocObject["levelsCount"] = levels.Length;
+        mainXdocObject["newSystemCheckStarsCount"] = newSystemCheckStarsCount;
+        xdocWriter.EncodeDocument(mainXdocObject);
+        for (var i = 0; i < levels.Length; i++)
+        {
+            var levelInfo = levels[i];
+            var xdocObject = new XdocObject();
+            levelInfo.SerializeToXdoc(xdocObject);
+            xdocWriter.EncodeDocument(xdocObject);
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+namespace Shared
+{
+    public class ShowFpsGuiScript : MonoBehaviour
+    {
+        float _timeA;
+        private float _startTime;
+        int _fpsCounter;
+        public int lastFps;
+        private GUIStyle _guiStyle;
+        private Rect _viewRect;
+
+        void Awake()
+        {
+            _guiStyle = new GUIStyle() {fontSize = 17};
+            _guiStyle.normal.textColor = Color.Lerp(Color.black, Color.white, 0.8f);
+            _viewRect = new Rect(Screen.width - 80, Screen.height - 30, 55, 30);
+        }
+
+        void Start()
+        {
+            _startTime = Time.timeSinceLevelLoad;
+            _timeA = Time.timeSinceLevelLoad;
+        }
+
+        void Update()
+        {
+            if (Time.timeSinceLevelLoad - _timeA <= 1)
+            {
+                _fpsCounter++;
+            }
+            else
+            {
+                lastFps = _fpsCounter + 1;
+                _timeA = Time.timeSinceLevelLoad;
+                _fpsCounter = 0;
+            }
+        }
+
+        void OnGUI()
+        {
+            if (_startTime + 2 < Time.timeSinceLevelLoad)
+            {
+                GUI.Label(_viewRect, "FPS: " + lastFps, _guiStyle);
+            }
+        }
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Invoking a null instance throws NullReferenceException.
+/// </summary>
+public delegate void SimpleEvent();

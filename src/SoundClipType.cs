@@ -1,0 +1,47 @@
+/// <summary>
+/// Values follow declaration order, so GameOverExplode3 sits after the dialog sounds rather than
+/// next to 1 and 2; reordering it renumbers every later member.
+/// </summary>
+public enum SoundClipType
+{
+	Move,
+	TeleportMove,
+	TeleportOpen,
+	HugeScoreIncrement,
+	StarEarned,
+	StarFull,
+	TurboSpeed,
+	SlowDown,
+	MirrorEnabled,
+	MirrorDisabled,
+	RouterMove,
+	BounceBackMove,
+	BadMoveGesture,
+	DiamondReward,
+	TimeReward,
+	SymbolSwitch,
+	SymbolGateActivated,
+	GameOverExplode1,
+	GameOverExplode2,
+	GameOverNotEnoughTime,
+	GameOverRollOut,
+	ButtonMouseOver,
+	ButtonClick,
+	JingleGameOver,
+	JingleLevelCompleted,
+	LevelCompleteScoreCount,
+	LevelCompleteStar,
+	SymbolGateBounceBackMove,
+	JingleNewSystemUnlocked,
+	BoosterShield,
+	BoosterTimeAnomaly,
+	BoosterMirrorProof,
+	LevelBonusCompleted,
+	ShowDialog,
+	HideDialog,
+	ProgressPathLevelSelected,
+	GameOverExplode3,
+	LevelCompleteStarHit,
+	LevelCompleteFlashLight,
+	ShopBuy
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Standard is 0 and so is the default.
+/// </summary>
+public enum TimeValueType
+{
+	Standard,
+	Small,
+	Big
+}
