@@ -42,7 +42,7 @@ public class EffectManager : ScriptableObject
         // Depth is forced to -1.5, the same z used for warm-up instances.
         effect.PlayEffectAtPoint(new Vector3(position.x, position.y, -1.5f));
         // There is roughly an even chance of either explosion sound.
-        AudioManager.PlaySound(Random.Range(0, 1f) > 0.5 ? SoundClipType.explode1 : SoundClipType.explode2);
+        AudioManager.PlaySound(Random.Range(0, 1f) > 0.5 ? SoundClipType.GameOverExplode1 : SoundClipType.GameOverExplode2);
     }
 
     public void PlayFlash(Vector3 position)

@@ -126,7 +126,7 @@ public class InstancesLevelPlay : SingletonMonoBehaviour<InstancesLevelPlay>
 
         if (debugEnabled && Debug.isDebugBuild)
         {
-            gameObject.AddComponent<ShowFpsScript>();
+            gameObject.AddComponent<ShowFpsGuiScript>();
         }
 
         if (createPlayerPointController)

@@ -159,7 +159,7 @@ public class LevelPlaygroundScript : MonoBehaviour
             {
                 var go = transform.GetChild(i).gameObject;
                 var idisableRules = go.GetComponentByInterface<IDisableGameObjectRules>();
-                if (idisableRules.gameObjectType != GameObjectType.NotDefined)
+                if (idisableRules.gameObjectType != GameObjectType.Link)
                 {
                     _playGroundObjectsByPosition.Add(go);
                 }

@@ -1,4 +1,3 @@
-using Shared.Common;
 using UnityEngine;
 
 namespace Shared.UI

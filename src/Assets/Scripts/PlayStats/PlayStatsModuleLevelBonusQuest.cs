@@ -114,7 +114,7 @@ namespace Assets.Scripts.PlayStats
                     case LevelBonusType.CommonCell:
                         {
                             if (currentMove.endCellFirstVisit
-                                && currentMove.endCell.cellTypeObject.cellType == CellType.CommonWay)
+                                && currentMove.endCell.cellTypeObject.cellType == CellType.Common)
                             {
                                 DecCounter();
                             }

@@ -1,5 +1,6 @@
 using System.Collections;
 using HutongGames.PlayMaker;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 using UnityEngine;
 
 

@@ -1,0 +1,9 @@
+namespace Shared
+{
+    public interface IXdocSerializable
+    {
+        void SaveToXdoc(XdocObject xdocObject);
+
+        void LoadFromXdoc(XdocObject xdocObject);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Shared
+{
+    public class XdocIdentifier
+    {
+        public string value { get; private set; }
+
+        public XdocIdentifier(string value)
+        {
+            this.value = value;
+        }
+    }
+}

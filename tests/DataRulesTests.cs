@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using Shared;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class DataRulesTests : EngineTest
+    {
+        [Fact]
+        public void XdocValueConvertsBetweenNumberKindsAndRefusesOthers()
+        {
+            XdocValue i = 7;
+            Assert.Equal(7.0, i.doubleValue);
+            Assert.Equal("7", i.stringValue);
+            Assert.Equal(7f, i.floatValue);
+            Assert.Equal(3, new XdocValue(3.9).int32Value);
+            Assert.True(double.IsNaN(new XdocValue().doubleValue));
+            Assert.Equal("ab", new XdocValue("ab\0\0").stringValue);
+            Assert.Equal(new Vector2(1, 2), new XdocValue(new Vector3(1, 2, 3)).vector2Value);
+            Assert.Throws<Exception>(() => new XdocValue("x").int32Value);
+            Assert.Throws<Exception>(() => new XdocValue(true).stringValue);
+            Assert.Throws<Exception>(() => new XdocValue(1).boolValue);
+            Assert.Throws<Exception>(() => new XdocValue(1.5f).doubleValue);
+        }
+
+        [Fact]
+        public void XdocDocumentsReadBackInOrderWithTheirKinds()
+        {
+            var doc = new XdocObject();
+            doc.Add("i", 5);
+            doc.Add("l", 5L);
+            doc.Add("f", 1.5f);
+            doc.Add("d", 2.5);
+            doc.Add("s", "text");
+            doc.Add("id", new XdocValue("cell", true));
+            doc.Add("b", true);
+            doc.Add("t", new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc));
+            doc.Add("v", new Vector3(1, 2, 3));
+            doc.Add("bin", new byte[] { 1, 2 });
+            doc.Add("none", new XdocValue());
+            var array = new XdocArray();
+            array.Add(new XdocObject());
+            doc.Add("a", array);
+            var stream = new MemoryStream();
+            var writer = new XdocWriter(stream);
+            writer.EncodeDocument(doc);
+            writer.EncodeDocument(new XdocObject());
+
+            stream.Position = 0;
+            var reader = new XdocReader(stream);
+            var read = reader.DecodeDocument();
+            foreach (var key in doc.keys)
+            {
+                Assert.Equal(doc[key].valueType, read[key].valueType);
+            }
+            Assert.Equal(5L, read["l"].int64Value);
+            Assert.Equal("cell", read["id"].stringValue);
+            Assert.Equal(new Vector3(1, 2, 3), read["v"].vector3Value);
+            Assert.Equal(new DateTime(2026, 1, 2, 3, 4, 5), read["t"].dateTimeValue);
+            Assert.IsType<XdocObject>(read["a"][0]);
+            Assert.Equal(0, reader.DecodeDocument().count);
+        }
+
+        [Fact]
+        public void LocalizationMapsTheLanguageAndFallsBackToEnglishThenToTheKey()
+        {
+            var data = new LocalizationData
+            {
+                keys = new[]
+                {
+                    new LocalizationTextKey { key = "Play", items = new[] { new LocalizationTextItem { lang = "en", text = "Play" }, new LocalizationTextItem { lang = "pl", text = "Graj" } } },
+                    new LocalizationTextKey { key = "Empty", items = new LocalizationTextItem[0] }
+                }
+            };
+            var localization = new LocalizationManager(data);
+            Assert.Equal("Graj", localization.GetText("Play", SystemLanguage.Polish));
+            Assert.Equal("Play", localization.GetText("Play", SystemLanguage.Russian));
+            Assert.Equal("Empty", localization.GetText("Empty", SystemLanguage.English));
+            Assert.Equal("Missing", localization.GetText("Missing"));
+            Host.SetSystemLanguage(SystemLanguage.Polish);
+            Assert.Equal("Graj", localization.GetTextIfPrefixed(":Play"));
+            Assert.Equal("Play", localization.GetTextIfPrefixed("Play"));
+        }
+
+        [Fact]
+        public void ChosenLevelTakesPriorityOverTheLevelFile()
+        {
+            LevelLoadingStaticData.loadLevel = null;
+            LevelLoadingStaticData.loadLevelFile = "002";
+            Assert.Equal("002", LevelLoadingStaticData.GetLoadLevelFile());
+            LevelLoadingStaticData.loadLevel = new ProgressPathLevel { levelFile = "005" };
+            Assert.Equal("005", LevelLoadingStaticData.GetLoadLevelFile());
+            LevelLoadingStaticData.loadLevel = null;
+        }
+    }
+}

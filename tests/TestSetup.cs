@@ -1,0 +1,16 @@
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public abstract class EngineTest
+    {
+        protected EngineTest()
+        {
+            Host.Reset();
+        }
+    }
+}
