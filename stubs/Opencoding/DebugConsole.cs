@@ -1,10 +1,11 @@
 // Stand-in for the Opencoding TouchConsole asset (in-game debug console, not available here). The game
 // only instantiates the console prefab and looks it up, so DebugConsole is a component with nothing
-// inside. The game imports Opencoding.CommandHandlerSystem for its debug commands: CommandHandlers keeps
-// the types given to RegisterCommandHandlers in a public static list that tests can read and clear; no
-// console runs them.
+// inside. The game registers its debug commands through Opencoding.CommandHandlerSystem: CommandHandlers
+// keeps each [CommandHandler] method by name; a test types a command line with standInExecute.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Opencoding.Console
@@ -23,12 +24,29 @@ namespace Opencoding.CommandHandlerSystem
 
     public static class CommandHandlers
     {
-        // Test-only, not part of the SDK: every type given to RegisterCommandHandlers, in order.
-        public static readonly List<Type> standInRegisteredTypes = new List<Type>();
+        // Test-only, not part of the SDK: the registered commands by name.
+        public static readonly Dictionary<string, MethodInfo> standInCommands = new Dictionary<string, MethodInfo>();
 
         public static void RegisterCommandHandlers(Type type)
         {
-            standInRegisteredTypes.Add(type);
+            foreach (var m in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (m.GetCustomAttribute<CommandHandlerAttribute>() != null)
+                {
+                    if (standInCommands.ContainsKey(m.Name))
+                    {
+                        throw new InvalidOperationException("Command registered twice: " + m.Name);
+                    }
+                    standInCommands.Add(m.Name, m);
+                }
+            }
+        }
+
+        // Test-only: runs a typed command line such as "TestDialog Settings".
+        public static void standInExecute(string commandLine)
+        {
+            var parts = commandLine.Split(' ');
+            standInCommands[parts[0]].Invoke(null, parts.Skip(1).Cast<object>().ToArray());
         }
     }
 }

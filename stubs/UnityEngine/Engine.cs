@@ -21,21 +21,47 @@ namespace UnityEngine
             objects.Add(go);
         }
 
+        static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
+        internal static readonly List<Exception> exceptions = new List<Exception>();
+
+        // As Unity does, an exception in a script is logged and the frame goes on.
+        internal static void Report(Exception e)
+        {
+            if (e is TargetInvocationException && e.InnerException != null)
+            {
+                e = e.InnerException;
+            }
+            exceptions.Add(e);
+            Debug.LogException(e);
+        }
+
         internal static void Call(Component target, string method)
         {
-            for (var type = target.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+            MethodInfo m;
+            var key = (target.GetType(), method);
+            if (!_methods.TryGetValue(key, out m))
             {
-                var m = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                if (m != null)
+                for (var type = target.GetType(); m == null && type != null && type != typeof(MonoBehaviour); type = type.BaseType)
                 {
-                    var result = m.Invoke(target, null);
-                    var routine = result as IEnumerator;
-                    if (routine != null)
-                    {
-                        ((MonoBehaviour)target).StartCoroutine(routine);
-                    }
-                    return;
+                    m = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 }
+                _methods[key] = m;
+            }
+            if (m == null)
+            {
+                return;
+            }
+            try
+            {
+                var routine = m.Invoke(target, null) as IEnumerator;
+                if (routine != null)
+                {
+                    ((MonoBehaviour)target).StartCoroutine(routine);
+                }
+            }
+            catch (Exception e)
+            {
+                Report(e);
             }
         }
 
@@ -277,7 +303,18 @@ namespace UnityEngine
             while (_stack.Count > 0)
             {
                 var top = _stack.Peek();
-                if (!top.MoveNext())
+                bool moved;
+                try
+                {
+                    moved = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Stop();
+                    Engine.Report(e);
+                    return;
+                }
+                if (!moved)
                 {
                     _stack.Pop();
                     continue;

@@ -19,11 +19,18 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name)
+        public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            components.Add(new Transform { gameObject = this });
+            var rect = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t));
+            var transform = rect == null ? new Transform() : (Transform)Activator.CreateInstance(rect);
+            transform.gameObject = this;
+            this.components.Add(transform);
             Engine.Register(this);
+            foreach (var type in components.Where(t => t != rect))
+            {
+                AddComponent(type);
+            }
         }
 
         internal GameObject(string name, GameObject source, Dictionary<Object, Object> map)

@@ -1,12 +1,19 @@
 // Stand-in only (not part of Unity): the host side of the engine stand-in. A test or the example registers scene
 // set-ups, steps frames and feeds input through this class.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
     public static class Host
     {
+        // Exceptions thrown by scripts since the last Reset (logged and skipped, as Unity does).
+        public static IReadOnlyList<Exception> exceptions
+        {
+            get { return Engine.exceptions; }
+        }
+
         public static void RegisterScene(string name, Action setup)
         {
             Engine.sceneSetups[name] = setup;
@@ -57,6 +64,7 @@ namespace UnityEngine
             Engine.objects.Clear();
             Engine.sceneSetups.Clear();
             Engine.pendingScene = null;
+            Engine.exceptions.Clear();
             Engine.activeScene = "";
             PlayerPrefs.values.Clear();
             Time.Reset();
