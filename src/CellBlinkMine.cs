@@ -40,8 +40,6 @@ public class CellBlinkMine : CellTypeObject<ICellBlinkMineSkin>
 
 		SetActiveCounterFromLevelLoadTime();
 
-		// Immediate sync sets isLethal. The per-frame transitions in ChangeActiveState only
-		// animate the skin.
 		bool newIsActive = _activeStateCounter <= _timeActive;
 		ChangeActiveState(newIsActive, true);
 	}
@@ -71,13 +69,13 @@ public class CellBlinkMine : CellTypeObject<ICellBlinkMineSkin>
 	private void ChangeActiveState(bool newIsActive, bool immediately)
 	{
 		_isActive = newIsActive;
+		isLethal = newIsActive;
 
 		if (cellSkinInterface != null)
 		{
 			if (immediately)
 			{
 				cellSkinInterface.SetActiveStateImmediately(newIsActive);
-				isLethal = newIsActive;
 			}
 			else
 			{

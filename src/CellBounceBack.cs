@@ -68,14 +68,12 @@ public class CellBounceBack : CellTypeObject<ICellBounceBackSkin>
 	private void ChangeActiveState(bool newIsActive, bool immediately)
 	{
 		_isActive = newIsActive;
+		isActiveBounceBack = newIsActive;
 
 		if (cellSkinInterface != null)
 		{
 			if (immediately)
 			{
-				// Only the immediate sync updates isActiveBounceBack. Ordinary frame transitions
-				// change just the skin animation.
-				isActiveBounceBack = newIsActive;
 				cellSkinInterface.SetActiveStateImmediately(newIsActive);
 			}
 			else

@@ -108,6 +108,7 @@ public class GlobalManager : SingletonMonoBehaviour<GlobalManager> {
     /// </summary>
     void Initialize() {
         ScriptLogger.Log("GlobalManager initialization");
+        StoreHelper.Initialize();
     }
 
     /// <summary>

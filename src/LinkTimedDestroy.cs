@@ -10,7 +10,7 @@ public class LinkTimedDestroy : LinkTypeObject
     //roperties
     public override LinkType linkType
     {
-        get { return LinkType.OneDirection; }
+        get { return LinkType.TimedDestroy; }
     }
 
     //methods

@@ -4,6 +4,8 @@
 // - A login answers "cancelled" unless a test has set standInSignedInUserId; then it succeeds as that
 //   user with an access token holding every permission asked for so far.
 // - A Graph API call answers {"id": user id} for a signed-in user and an error otherwise.
+// - An app request (invite) is sent for a signed-in user and answers with a request id; otherwise it
+//   answers "cancelled".
 // What was asked is recorded in public static lists that tests can read and clear.
 // The result interfaces (IResult, ILoginResult, IGraphResult), FacebookDelegate<T>, HttpMethod,
 // InitDelegate and HideUnityDelegate are declared in src/Facebook/Unity, in the game's assembly, which
@@ -26,6 +28,11 @@ namespace Facebook.Unity
 
         // Test-only, not part of the SDK: every Graph API call, as "<METHOD> <query>", in order.
         public static readonly List<string> standInGraphQueries = new List<string>();
+
+        // Test-only, not part of the SDK: every app request, as (title, message), in order, whether or
+        // not it was sent.
+        public static readonly List<(string title, string message)> standInAppRequests =
+            new List<(string title, string message)>();
 
         // Test-only, not part of the SDK: how many times ActivateApp was called.
         public static int standInActivateAppCalls;
@@ -93,6 +100,31 @@ namespace Facebook.Unity
             else
             {
                 values["Error"] = "Stand-in: no Facebook user is signed in";
+            }
+
+            Answer(callback, values);
+        }
+
+        // The SDK's other optional parameters (to, filters, excludeIds, maxRecipients, data) come
+        // before title; callers name title and callback, so only these are declared.
+        public static void AppRequest(string message, string title = "", Delegate callback = null)
+        {
+            standInAppRequests.Add((title, message));
+
+            var values = new Dictionary<string, object>();
+            if (IsLoggedIn)
+            {
+                string requestId = "stand-in-request-" + standInAppRequests.Count;
+                values["RequestID"] = requestId;
+                values["To"] = new List<string>();
+                values["ResultDictionary"] = new Dictionary<string, object> { { "request", requestId } };
+                values["RawResult"] = "{\"request\":\"" + requestId + "\"}";
+            }
+            else
+            {
+                values["Cancelled"] = true;
+                values["ResultDictionary"] = new Dictionary<string, object> { { "cancelled", true } };
+                values["RawResult"] = "{\"cancelled\":true}";
             }
 
             Answer(callback, values);

@@ -200,9 +200,27 @@ namespace UnityEngine
             return transform.GetComponentsInChildren<T>(includeInactive);
         }
 
+        // Calls the method by name on every script of this object (not its children).
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            foreach (var c in components.ToArray())
+            {
+                if (c is MonoBehaviour && !c.destroyed)
+                {
+                    Engine.Call(c, methodName);
+                }
+            }
+        }
+
         public static GameObject Find(string name)
         {
             return Engine.FindObjects(typeof(Transform), false).Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
         }
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
     }
 }

@@ -85,6 +85,13 @@ namespace UnityEngine
     {
     }
 
+    public class TrailRenderer : Renderer
+    {
+        public void Clear()
+        {
+        }
+    }
+
     public class MeshFilter : Component
     {
         public Mesh mesh;

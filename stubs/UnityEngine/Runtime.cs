@@ -172,6 +172,14 @@ namespace UnityEngine
         {
             quitRequested = true;
         }
+
+        // Test-only, not part of Unity: every URL passed to OpenURL, in order; nothing is opened.
+        public static readonly List<string> standInOpenedUrls = new List<string>();
+
+        public static void OpenURL(string url)
+        {
+            standInOpenedUrls.Add(url);
+        }
     }
 
     public enum DeviceType

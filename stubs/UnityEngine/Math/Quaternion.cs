@@ -121,6 +121,34 @@ namespace UnityEngine
             return new Quaternion((m02 + m20) / t, (m12 + m21) / t, 0.25f * t, (m10 - m01) / t);
         }
 
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            double dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+            if (dot < 0)
+            {
+                // The shorter way round.
+                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+                dot = -dot;
+            }
+            double wa, wb;
+            if (dot > 0.9995)
+            {
+                wa = 1 - t;
+                wb = t;
+            }
+            else
+            {
+                double theta = Math.Acos(dot);
+                double sin = Math.Sin(theta);
+                wa = Math.Sin((1 - t) * theta) / sin;
+                wb = Math.Sin(t * theta) / sin;
+            }
+            var q = new Quaternion((float)(wa * a.x + wb * b.x), (float)(wa * a.y + wb * b.y), (float)(wa * a.z + wb * b.z), (float)(wa * a.w + wb * b.w));
+            var mag = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+            return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
+        }
+
         public Vector3 eulerAngles
         {
             get

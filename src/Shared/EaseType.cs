@@ -1,0 +1,7 @@
+namespace Shared
+{
+    public enum EaseType
+    {
+        QuadInOut
+    }
+}
