@@ -11,6 +11,12 @@ namespace Tests
         protected EngineTest()
         {
             Host.Reset();
+            PlayerProgressData.Load();
+            PlayerAchievementsManager.Load();
+            LevelLoadingStaticData.loadLevel = null;
+            LevelLoadingStaticData.loadLevelFile = null;
+            LevelLoadingStaticData.mainStartInSelectedLevelId = null;
+            LevelLoadingStaticData.mainSceneStartType = MainSceneStartType.NextLevelInProgress;
         }
     }
 }
