@@ -1,6 +1,5 @@
 using System.Linq;
 using GameAnalyticsSDK;
-using PlayFab;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,8 +11,6 @@ namespace Tests
         [Fact]
         public void IntroStartsTheServicesAndStopsAtTheExpiredPanel()
         {
-            StatsServer.posts.Clear();
-            PlayFabClientAPI.standInRequests.Clear();
             var pings = 0;
             var answer = WWW.handler;
             WWW.handler = (url, body) =>
@@ -35,7 +32,9 @@ namespace Tests
             }
 
             Assert.Single(Object.FindObjectsOfType<GlobalManager>());
-            Assert.Contains(PlayFabClientAPI.standInRequests, r => r is PlayFab.ClientModels.LoginWithCustomIDRequest);
+            // The login lasts for hours, so an earlier test may have made it.
+            Assert.True(Services.PlayFabManager.loggedIn);
+            Assert.NotNull(Services.PlayFabManager.playFabId);
             Assert.Equal(1, pings);
             Assert.Equal("Intro", SceneManager.GetActiveScene().name);
             var intro = Scenes.Find<IntroScript>();

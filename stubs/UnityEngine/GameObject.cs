@@ -160,6 +160,11 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            // As Unity does, a component that requires a RectTransform (a UI graphic) turns the Transform into one.
+            if (!(transform is RectTransform) && type.GetCustomAttributes(typeof(RequireComponent), true).Any(r => ((RequireComponent)r).m_Type0 == typeof(RectTransform)))
+            {
+                transform.ReplaceWithRect();
+            }
             var c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
             components.Add(c);

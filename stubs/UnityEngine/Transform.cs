@@ -27,6 +27,23 @@ namespace UnityEngine
             }
         }
 
+        internal void ReplaceWithRect()
+        {
+            var rect = new RectTransform { gameObject = gameObject, localPosition = localPosition, localRotation = localRotation, localScale = localScale };
+            gameObject.components[0] = rect;
+            if (_parent != null)
+            {
+                _parent._children[_parent._children.IndexOf(this)] = rect;
+                rect._parent = _parent;
+            }
+            foreach (var child in _children)
+            {
+                child._parent = rect;
+                rect._children.Add(child);
+            }
+            destroyed = true;
+        }
+
         internal IEnumerable<Transform> Children()
         {
             return _children.ToArray().Where(c => !c.destroyed);
