@@ -200,7 +200,8 @@ namespace UnityEngine
 
         static void Run(string method)
         {
-            foreach (var b in LiveBehaviours())
+            // As in Unity, a behaviour enabled or activated during a pass first runs in the next pass.
+            foreach (var b in LiveBehaviours().ToList())
             {
                 if (b.started && !b.destroyed && b.isActiveAndEnabled)
                 {
