@@ -336,7 +336,7 @@ namespace Tests
 
                 RunUntil(() => Lps.isFrozen, 1500);
                 Assert.Equal(GameEndReason.RollOut, Lps.gameEndReason);
-                Assert.True(Lps.paralaxCameraPosition > Cell(8).tr.position.y);
+                Assert.True(Lps.paralaxCameraPosition > Lps.gameEndActivePointPosition.y);
                 Assert.Equal(1, PlayerProgressData.FindLevelInfo("001").playedCountFail);
 
                 Host.Run(100);

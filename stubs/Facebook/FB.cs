@@ -3,7 +3,9 @@
 // - Init succeeds (IsInitialized becomes true) and calls the completion callback.
 // - A login answers "cancelled" unless a test has set standInSignedInUserId; then it succeeds as that
 //   user with an access token holding every permission asked for so far.
-// - A Graph API call answers {"id": user id} for a signed-in user and an error otherwise.
+// - A Graph API call answers {"id": user id} for a signed-in user, with the profile fields the query
+//   asks for ("?fields=first_name,last_name,email": "Stand-in", "User", "<user id>@stand-in.example"),
+//   and an error otherwise.
 // - An app request (invite) is sent for a signed-in user and answers with a request id; otherwise it
 //   answers "cancelled".
 // What was asked is recorded in public static lists that tests can read and clear.
@@ -94,8 +96,15 @@ namespace Facebook.Unity
             if (IsLoggedIn)
             {
                 string userId = AccessToken.CurrentAccessToken.UserId;
-                values["ResultDictionary"] = new Dictionary<string, object> { { "id", userId } };
-                values["RawResult"] = "{\"id\":\"" + userId + "\"}";
+                var profile = new Dictionary<string, object> { { "id", userId } };
+                int fieldsAt = query.IndexOf("fields=", StringComparison.Ordinal);
+                foreach (var field in fieldsAt < 0 ? new string[0] : query.Substring(fieldsAt + 7).Split(','))
+                {
+                    profile[field] = field == "first_name" ? "Stand-in" : field == "last_name" ? "User"
+                        : field == "email" ? userId + "@stand-in.example" : "";
+                }
+                values["ResultDictionary"] = profile;
+                values["RawResult"] = "{" + string.Join(",", profile.Select(p => "\"" + p.Key + "\":\"" + p.Value + "\"")) + "}";
             }
             else
             {

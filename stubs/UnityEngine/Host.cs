@@ -74,6 +74,7 @@ namespace UnityEngine
             Input.BeginFrame();
             Application.systemLanguage = SystemLanguage.English;
             Application.quitRequested = false;
+            Random.generator = new System.Random(1);
         }
     }
 }

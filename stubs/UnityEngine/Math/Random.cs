@@ -3,7 +3,8 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static readonly System.Random generator = new System.Random();
+        // Host.Reset seeds it again, so that each test starts with the same numbers.
+        internal static System.Random generator = new System.Random();
 
         public static int Range(int minInclusive, int maxExclusive)
         {
