@@ -146,8 +146,8 @@ public class LevelPlaygroundScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Deactivates every child and builds the enable queue. Objects whose type is NotDefined are
-    /// hidden for good.
+    /// Deactivates every child and builds the enable queue. Links stay out of the queue and
+    /// are shown by their cells.
     /// </summary>
     private void ScrollMoveObjectActivatorInit()
     {

@@ -145,6 +145,8 @@ namespace Tests
             var dialog = Scenes.Find<AchievementsDialog>();
             var rows = dialog.itemsContainer.GetComponentsInChildren<AchievementItemScript>(true);
             Assert.Equal(AchievementDefinition.achievements.Count, rows.Length);
+            Assert.DoesNotContain(rows, r => r.nameText.text == r.achievementInfo.nameKey);
+            Assert.Matches("^Play for +30 minutes$", rows.Single(r => r.achievementInfo.achievementId == "game_play_time_30").nameText.text);
             var boosterBuy = rows.Single(r => r.achievementInfo.achievementId == "booster_buy");
             var stars25 = rows.Single(r => r.achievementInfo.achievementId == "stars_25");
             var stars50 = rows.Single(r => r.achievementInfo.achievementId == "stars_50");

@@ -215,13 +215,15 @@ namespace Tests
             }
             Click(dialog, "SendButton");
             GlobalManager.instance.StartCoroutine(GameServicesManager.SendRankingDataToServer(4, 2));
+            GlobalManager.instance.StartCoroutine(GameServicesManager.SendRankingDataToServer(new string[0]));
             Host.Run(2);
 
             var rankings = StatsServer.posts.Where(p => p.action == "add-level-ranking").Select(p => p.body).ToList();
-            Assert.Equal(2, rankings.Count);
+            Assert.Equal(3, rankings.Count);
             Assert.Contains("\"levelFile\":\"001\"", rankings[0]);
             Assert.Contains("\"tags\":[\"Hard\",\"Fun\"]", rankings[0]);
             Assert.Contains("\"difficulty\":4,\"quality\":2", rankings[1]);
+            Assert.EndsWith("\"tags\":[]}", rankings[2]);
             GameServicesManager.SendPlayerStatsInfo();
             var stats = Post("update-player-info");
             Assert.Equal((PlayerAchievementsManager.data.counters.Count, PlayFabManager.playFabId), (stats["stats"]["counters"].Count, (string)stats["playFabId"]));

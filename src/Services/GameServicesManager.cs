@@ -115,6 +115,7 @@ namespace Services
             if (jsonData != null)
             {
                 JsonData tagsArray = new JsonData();
+                tagsArray.SetJsonType(JsonType.Array);
                 // A null tags array throws here.
                 foreach (var tag in tags)
                 {
