@@ -555,6 +555,7 @@ public class LevelPlayScript : SingletonMonoBehaviour<LevelPlayScript>, ILevelAf
                 StatusInfoPanel.instance.CheckClick(screenPosition, camera);
             }
 
+            // A tap on the menu corner has just paused the game and goes no further.
             if (!isPaused)
             {
                 var cell = FindCellAtPoint(point);

@@ -29,7 +29,7 @@ public static class PlayerAchievementsManager
 
     public static void IncrementCounter(string counterId, int amount)
     {
-        PlayerAchievementCounter counter = data.counters.FirstOrDefault(c => c.counterId == counterId);
+        PlayerAchievementCounter counter = FindCounter(counterId);
         if (counter == null)
         {
             counter = new PlayerAchievementCounter { counterId = counterId };
@@ -102,7 +102,7 @@ public static class PlayerAchievementsManager
         switch (info.type)
         {
             case AchievementType.Counter:
-                PlayerAchievementCounter counter = data.counters.FirstOrDefault(c => c.counterId == info.counterId);
+                PlayerAchievementCounter counter = FindCounter(info.counterId);
                 return counter == null ? 0 : Mathf.FloorToInt(counter.count / GetCounterCoeficient(info));
 
             case AchievementType.HashSetCount:
@@ -167,6 +167,11 @@ public static class PlayerAchievementsManager
             data.reached = data.reached.Concat(new[] { achievementId }).ToArray();
             UpdateServiceButtons();
         }
+    }
+
+    static PlayerAchievementCounter FindCounter(string counterId)
+    {
+        return data.counters.FirstOrDefault(c => c.counterId == counterId);
     }
 
     static PlayerAchievementHashSet FindHashSet(string hashSetId)

@@ -68,11 +68,7 @@ namespace Shared
 
         static DES CreateDes(string password)
         {
-            byte[] hash;
-            using (var md5 = MD5.Create())
-            {
-                hash = md5.ComputeHash(Encoding.UTF8.GetBytes(password ?? string.Empty));
-            }
+            var hash = Checksum(Encoding.UTF8.GetBytes(password ?? string.Empty));
             var des = DES.Create();
             des.Mode = CipherMode.CBC;
             des.Padding = PaddingMode.PKCS7;
