@@ -140,12 +140,7 @@ namespace UnityEngine
                 {
                     b.RunDisable();
                 }
-                (c as MonoBehaviour)?.StopAllCoroutines();
-                if (b != null && b.awakened)
-                {
-                    Call(b, "OnDestroy");
-                }
-                c.destroyed = true;
+                EndComponent(c);
                 c.gameObject.components.Remove(c);
                 return;
             }
@@ -160,16 +155,21 @@ namespace UnityEngine
             }
             foreach (var c in go.components.ToArray())
             {
-                (c as MonoBehaviour)?.StopAllCoroutines();
-                var b = c as Behaviour;
-                if (b != null && b.awakened)
-                {
-                    Call(b, "OnDestroy");
-                }
-                c.destroyed = true;
+                EndComponent(c);
             }
             go.destroyed = true;
             objects.Remove(go);
+        }
+
+        static void EndComponent(Component c)
+        {
+            (c as MonoBehaviour)?.StopAllCoroutines();
+            var b = c as Behaviour;
+            if (b != null && b.awakened)
+            {
+                Call(b, "OnDestroy");
+            }
+            c.destroyed = true;
         }
 
         internal static void Frame(float dt)
