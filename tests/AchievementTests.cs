@@ -12,12 +12,6 @@ namespace Tests
     {
         const string Coins = StoreAssets.CALNEREX_CURRENCY_ITEM_ID;
 
-        static void SetCoins(int amount)
-        {
-            StoreInventory.TakeItem(Coins, StoreInventory.GetItemBalance(Coins));
-            StoreInventory.GiveItem(Coins, amount);
-        }
-
         static bool Reached(string id)
         {
             return PlayerAchievementsManager.IsReached(id);
@@ -105,7 +99,7 @@ namespace Tests
             SetStars("005", 2);
             OpenMapAndConfirmNewSystem();
 
-            SetCoins(1000);
+            SetBalance(Coins, 1000);
             StoreHelper.BuyBooster(BoosterType.Shield, 1, 90);
             StoreHelper.BuyBooster(BoosterType.MirrorProof, 1, 130);
 
@@ -133,7 +127,7 @@ namespace Tests
         public void DialogShowsClaimableAchievementsAndPaysEachOnce()
         {
             Scenes.Load("ProgressPath");
-            SetCoins(0);
+            SetBalance(Coins, 0);
             var button = AddServiceButton();
             Assert.False(button.effect.gameObject.activeSelf);
             PlayerAchievementsManager.IncrementCounter("stars", 30);
@@ -180,7 +174,7 @@ namespace Tests
         public void StateReadsBackAfterANewLoad()
         {
             Scenes.Load("ProgressPath");
-            SetCoins(0);
+            SetBalance(Coins, 0);
             PlayerAchievementsManager.IncrementCounter("stars", 27);
             PlayerAchievementsManager.AddHashSetIdentifier("tutorial_shown", "Basics");
             PlayerAchievementsManager.AddHashSetIdentifier("tutorial_shown", "Mirror");

@@ -87,13 +87,6 @@ namespace Tests
             Host.Step();
         }
 
-        static void SetBalance(BoosterType booster, int balance)
-        {
-            var id = BoosterTypeHelper.GetBoosterStoreAssetItemId(booster);
-            StoreInventory.TakeItem(id, 1000);
-            StoreInventory.GiveItem(id, balance);
-        }
-
         static void TwoFingerPress()
         {
             Host.SetMouse(new Vector3(100, 100, 0), true, true);
@@ -152,8 +145,8 @@ namespace Tests
         {
             Playground("ModifierTests_Mine", new[] { (CellType.Common, 0f, 0f), (CellType.BlinkMine, 0f, 1.5f), (CellType.Common, 0f, 3f) }, (0, 1), (1, 2));
             Play("ModifierTests_Mine");
-            SetBalance(BoosterType.Shield, 1);
-            SetBalance(BoosterType.MirrorProof, 0);
+            SetBalance(StoreAssets.BOOSTER_SHIELD_ITEM_ID, 1);
+            SetBalance(StoreAssets.BOOSTER_MIRROR_PROOF_ITEM_ID, 0);
 
             TwoFingerPress();
             Assert.True(Scenes.Find<LevelPlayCanvas>().panelBoosterSelectMenu.gameObject.activeInHierarchy);
@@ -268,7 +261,7 @@ namespace Tests
         public void BoosterMenuStopsCountdownsAndTimeAnomalyHalvesTheScroll()
         {
             Play("002");
-            SetBalance(BoosterType.TimeAnomaly, 1);
+            SetBalance(StoreAssets.BOOSTER_TIME_ANOMALY_ITEM_ID, 1);
             MoveTo(2);
             MoveTo(3);
             Key(KeyCode.Keypad3);

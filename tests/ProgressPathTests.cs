@@ -63,8 +63,6 @@ namespace Tests
             return key;
         }
 
-        static void Press(Component dialog, string button) => dialog.transform.Find(button).GetComponent<Button>().onClick.Invoke();
-
         static float MarkerY() => Scenes.Find<ActivePointObject>().transform.position.y;
 
         [Fact]

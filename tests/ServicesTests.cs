@@ -74,8 +74,6 @@ namespace Tests
             return Scenes.Find<LevelGameOverPanel>();
         }
 
-        static void Click(Component dialog, string button) => dialog.transform.Find(button).GetComponent<Button>().onClick.Invoke();
-
         static JsonData Post(string action) => JsonMapper.ToObject(StatsServer.posts.Last(p => p.action == action).body);
 
         [Fact]
@@ -87,7 +85,7 @@ namespace Tests
             var (before, maps) = (Shown(), 0);
             Host.RegisterScene("ProgressPath", () => { maps++; Scenes.ProgressPath(); });
 
-            Click(panel, "MainMenuButton");
+            Press(panel, "MainMenuButton");
             Host.Run(3);
 
             Assert.Equal(((before.admob, before.chartboost + 1, before.unity), 1), (Shown(), maps));
@@ -213,7 +211,7 @@ namespace Tests
             {
                 tag.isOn = tag.name == "Hard" || tag.name == "Fun";
             }
-            Click(dialog, "SendButton");
+            Press(dialog, "SendButton");
             GlobalManager.instance.StartCoroutine(GameServicesManager.SendRankingDataToServer(4, 2));
             GlobalManager.instance.StartCoroutine(GameServicesManager.SendRankingDataToServer(new string[0]));
             Host.Run(2);
@@ -240,7 +238,7 @@ namespace Tests
             var dialog = GlobalManager.instance.ShowDialog<FacebookInviteDialog>(null);
             PlayFabClientAPI.standInRequests.Clear();
 
-            Click(dialog, "InviteButton");
+            Press(dialog, "InviteButton");
             Assert.Null(AccessToken.CurrentAccessToken);
             Assert.Empty(FB.standInAppRequests);
             Assert.Empty(PlayFabClientAPI.standInRequests);
@@ -248,7 +246,7 @@ namespace Tests
             Assert.Equal(1, GlobalManager.instance.generalInterfaceCanvas.activeDialogsCount);
 
             FB.standInSignedInUserId = "fb-7";
-            Click(dialog, "InviteButton");
+            Press(dialog, "InviteButton");
             Assert.True(PlayerAchievementsManager.IsReached(AchievementDefinition.cAchievementFacebookLogin));
             Assert.Equal("fb-7@stand-in.example", PlayFabClientAPI.standInRequests.OfType<UpdateUserDataRequest>().Single().Data["FacebookEmail"]);
             Assert.Equal("Stand-in User", PlayFabClientAPI.standInRequests.OfType<UpdateUserTitleDisplayNameRequest>().Single().DisplayName);

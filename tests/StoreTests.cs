@@ -20,12 +20,6 @@ namespace Tests
             return StoreInventory.GetItemBalance(itemId);
         }
 
-        static void SetBalance(string itemId, int amount)
-        {
-            StoreInventory.TakeItem(itemId, Balance(itemId));
-            StoreInventory.GiveItem(itemId, amount);
-        }
-
         static int EarnedCoins()
         {
             var counter = PlayerAchievementsManager.data.counters.FirstOrDefault(c => c.counterId == "earned_coins");
