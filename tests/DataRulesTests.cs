@@ -22,7 +22,7 @@ namespace Tests
             Assert.Throws<Exception>(() => new XdocValue("x").int32Value);
             Assert.Throws<Exception>(() => new XdocValue(true).stringValue);
             Assert.Throws<Exception>(() => new XdocValue(1).boolValue);
-            Assert.Throws<Exception>(() => new XdocValue(1.5f).doubleValue);
+            Assert.Equal(1.5, (double)new XdocValue(1.5f));
         }
 
         [Fact]

@@ -243,6 +243,7 @@ namespace Tests
         public void StatsDataReportsMovesAccuracyAndVisitedCells()
         {
             Play("002");
+            Assert.Equal(0.0, (double)Lps.playStats.GetStatsData()["avgPlayerAccuracy"]);
             var moves = new[] { MoveTo(2), MoveTo(3, 5), MoveTo(2) };
             Assert.InRange(moves[1].accuracy, 0.75f, 0.85f);
 

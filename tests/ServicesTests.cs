@@ -135,6 +135,28 @@ namespace Tests
         }
 
         [Fact]
+        public void AnAdMobAdThatFailedToLoadIsRequestedAgain()
+        {
+            // AdMob answers through the Dispatcher, which ended with an earlier test's objects: start it again.
+            typeof(DispatcherInitialize).GetField("_isInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            DispatcherInitialize.Init();
+            TitleData("{\"admob\":1}", Instant);
+            Networks(false, false);
+            Scenes.Load("Intro");
+            // An ad that an earlier test left loaded is shown first.
+            AdsManager.InterstitialAdShow(null, null);
+            Host.Run(2);
+            Assert.False(AdsManager.InterstitialAdShow(null, null));
+            Host.Run(2);
+
+            InterstitialAd.standInNoFill = false;
+            var before = Shown();
+            Assert.True(AdsManager.InterstitialAdShow(null, null));
+            Assert.Equal(before.admob + 1, Shown().admob);
+            Assert.Empty(Host.exceptions);
+        }
+
+        [Fact]
         public void TitleDataSetsTheAdWeightsAndTiming()
         {
             var runs = 0;

@@ -176,6 +176,32 @@ namespace Tests
         }
 
         [Fact]
+        public void ActionsStartAfreshWhenTheirStateIsEnteredAgain()
+        {
+            LoadTutorial(c => new[]
+            {
+                new FsmState("Gesture", "Back", new HandMoveGestureTo { transformPosition = Target(c[1]), time = 1f }),
+                new FsmState("Back", "Billboard", new SetActiveCell { delay = 0f, targetCell = Target(c[0]) }, new HandMoveTo { transformPosition = Target(c[0]), time = 0.3f }),
+                new FsmState("Billboard", "Gesture", new BillboardScreenShow { time = 100f, title = "Again", message = "Tap", showImmediately = true }),
+            });
+            var play = LevelPlayScript.instance;
+            var fsm = Scenes.Find<PlayMakerFSM>().Fsm;
+            var cells = play.playground.cells.OrderBy(c => c.objectIndexNumber).ToArray();
+            Host.Run(100);
+            Assert.Equal("Billboard", fsm.ActiveStateName);
+            Assert.Same(cells[0], play.activeCell);
+            // A tap ends the billboard, and the drag entered again sends the cursor up once more.
+            Click();
+            Host.Run(95);
+            Assert.Null(play.activeCell);
+            Assert.InRange(play.activeCursorPosition.y, 0.3f, 1.7f);
+            // The billboard entered again waits for a new tap.
+            Host.Run(110);
+            Assert.Equal("Billboard", fsm.ActiveStateName);
+            Assert.Empty(Host.exceptions);
+        }
+
+        [Fact]
         public void WaitsTextsPanelsAndCameraFollowTheirTiming()
         {
             LoadTutorial(c => new FsmState[]

@@ -21,14 +21,16 @@ namespace PrefabEvolution
 				// The value is read from the map once per instance, then served from the field.
 				if(!expandedLoaded)
 				{
-					expandedDict.TryGetValue(Id, out expanded);
+					bool stored;
+					if(expandedDict.TryGetValue(Id, out stored))
+						expanded = stored;
 					expandedLoaded = true;
 				}
 				return expanded;
 			}
  			set
 			{
-				if(value==expanded)
+				if(value==Expanded)
 					return;
 				if(!expandedDict.ContainsKey(Id))
 					expandedDict.Add(Id, true);

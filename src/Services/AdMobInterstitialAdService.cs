@@ -4,8 +4,8 @@ using GoogleMobileAds.Api;
 namespace Services
 {
     /// <summary>
-    /// Loads at most one interstitial at a time and drops it once closed, so the next show call
-    /// requests a new one.
+    /// Loads at most one interstitial at a time and drops it once closed or failed to load, so the
+    /// next show call requests a new one.
     /// </summary>
     public class AdMobInterstitialAdService : IInterstitialAdService
     {
@@ -49,6 +49,15 @@ namespace Services
                     Dispatcher.instance.Post(() =>
                     {
                         AdsManager.Log("AdMob - InterstitialAd loaded ...");
+                    });
+                };
+
+            _interstitialAd.OnAdFailedToLoad += (sender, args) => 
+                {
+                    Dispatcher.instance.Post(() =>
+                    {
+                        _interstitialAd.Destroy();
+                        _interstitialAd = null;
                     });
                 };
 

@@ -96,7 +96,7 @@ namespace Services
 
                     Debug.Log("PlayFab cloud script url: " + result.Url);
                 },
-                error => { });
+                error => Debug.LogError("PlayFab - Error while do GetCloudScriptUrl: " + error.ErrorMessage));
         }
 
         private static void LoadTitleData()
@@ -144,7 +144,7 @@ namespace Services
                         result =>
                         {
                         },
-                        error => { });
+                        error => Debug.LogError("PlayFab - Error while do RunCloudScript 'writeBalances': " + error.ErrorMessage));
                 }
                 catch { }
             }
@@ -166,7 +166,7 @@ namespace Services
                         result =>
                         {
                         },
-                        error => { });
+                        error => Debug.LogError("PlayFab - Error while link Facebook account: " + error.ErrorMessage));
                 }
                 catch { }
             }

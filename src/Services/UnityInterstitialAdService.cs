@@ -33,8 +33,8 @@ namespace Services
             {
                 AdsManager.Log("Unity Ads - Show");
                 GlobalManager.AnalyticsDesignEvent("UnityAd", "Show", string.Empty, 0L);
-                // Returned as is when Show returns. A result callback that runs after that changes
-                // only the captured variable.
+                // Returned as is when Show returns. A result callback that runs after that answers
+                // through onDone or, when the ad failed, onNoAdLoaded.
                 bool resultBool = true;
 
                 Advertisement.Show(cUnityAdsDefaultZoneName, new ShowOptions
@@ -61,14 +61,14 @@ namespace Services
                             default:
                                 break;
                         }
+
+                        Action answer = result == ShowResult.Failed ? onNoAdLoaded : onDone;
+                        if (answer != null)
+                        {
+                            answer();
+                        }
                     }
                 });
-
-                // Runs right after Show is called, not when the ad finishes.
-                if (onDone != null)
-                {
-                    onDone();
-                }
 
                 return resultBool;
             }

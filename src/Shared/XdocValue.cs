@@ -158,6 +158,7 @@ namespace Shared
 					case ValueType.Int32: return _int32;
 					// Int64 values above 2^53 lose their low digits when turned into a double.
 					case ValueType.Int64: return _int64;
+					case ValueType.Float: return _float;
 					// None reads as NaN here and in floatValue, but the integer, string and other
 					// getters throw for None.
 					case ValueType.None: return double.NaN;

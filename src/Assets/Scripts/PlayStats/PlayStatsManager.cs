@@ -131,8 +131,8 @@ namespace Assets.Scripts.PlayStats {
     }
 
     public float avgPlayerAccuracy {
-      // Mean accuracy over the counted moves, e.g. accuracies 0.8 and 0.6 give 0.7.
-      get { return _avgPlayerAccuracySum / _movesPlayerCount; }
+      // Mean accuracy over the counted moves, e.g. accuracies 0.8 and 0.6 give 0.7; 0 before the first move.
+      get { return _movesPlayerCount == 0 ? 0f : _avgPlayerAccuracySum / _movesPlayerCount; }
     }
 
     private void IncCellTypeVisit(CellType cellType, bool firstTime) {

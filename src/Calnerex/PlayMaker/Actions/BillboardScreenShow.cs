@@ -37,6 +37,7 @@ namespace Calnerex.PlayMaker.Actions
 		public override void OnEnter ()
 		{
 			base.OnEnter ();
+			_endTriggered = false;
 
 
 			TutorialCanvas tutorialCanvas = TutorialHelper.GetTutorialCanvasScript ();

@@ -38,6 +38,7 @@ namespace Calnerex.PlayMaker.Actions
             base.OnEnter();
             _startPosition = goHand.transform.position;
             _startTime = Time.unscaledTime;
+            _gestureMoveDone = false;
             goHand.SetTouchPointVisible(true);
         }
 

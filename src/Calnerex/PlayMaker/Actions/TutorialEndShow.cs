@@ -21,7 +21,7 @@ namespace Calnerex.PlayMaker.Actions
 
         /// <summary>
         /// Any key or a left mouse press continues once. _endTriggered latches, so CmdContinue is
-        /// called a single time.
+        /// called a single time per entry.
         /// </summary>
         public override void OnUpdate()
         {
@@ -40,6 +40,7 @@ namespace Calnerex.PlayMaker.Actions
         public override void OnEnter()
         {
             base.OnEnter();
+            _endTriggered = false;
 
             // The canvas is looked up by type on each call, in both OnEnter and DoCmdContinue.
             TutorialCanvas scriptTutCanvas = TutorialHelper.GetTutorialCanvasScript();
