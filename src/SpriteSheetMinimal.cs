@@ -183,7 +183,7 @@ public class SpriteSheetMinimal : EffectPrefab
 			_meshRender = base.gameObject.AddComponent<MeshRenderer>();
 		}
 		// A mesh is built only when the filter has none. An existing mesh is kept.
-		if (meshFilter.mesh == null)
+		if (meshFilter.sharedMesh == null)
 		{
 			Mesh mesh = new Mesh();
 			mesh.vertices = new Vector3[4]

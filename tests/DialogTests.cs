@@ -298,6 +298,8 @@ namespace Tests
             Assert.StartsWith("GameOverExplode", Sfx().standInOneShots.Last().name);
             var effect = Object.FindObjectsOfType<SpriteSheetMinimal>().Single().gameObject;
             Assert.Equal(new Vector3(1, 2, -1.5f), effect.transform.position);
+            // The effect builds its quad, as its filter came with no mesh.
+            Assert.Equal(4, effect.GetComponent<MeshFilter>().sharedMesh.vertices.Length);
             Host.Run(40);
             Assert.False(effect.activeSelf);
             Assert.True(effect != null);

@@ -94,7 +94,21 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        public Mesh mesh;
+        public Mesh sharedMesh;
+
+        // As in Unity, reading mesh with none assigned creates and assigns a new empty mesh.
+        public Mesh mesh
+        {
+            get
+            {
+                if (sharedMesh == null)
+                {
+                    sharedMesh = new Mesh();
+                }
+                return sharedMesh;
+            }
+            set { sharedMesh = value; }
+        }
     }
 
     public class TextMesh : Component
