@@ -5,7 +5,7 @@ using Common;
 /// <summary>
 /// Pulses scale from 1 to beatScaleCoef and back over each beatPeriodTime.
 /// </summary>
-public class RelativeMoveBeat : IRelativeMoveUpdate
+public class RelativeMoveBeat : MonoBehaviour, IRelativeMoveUpdate
 {
     public float beatPeriodTime;
     public float beatScaleCoef = 1f;
@@ -21,7 +21,7 @@ public class RelativeMoveBeat : IRelativeMoveUpdate
         _timer = 0;
     }
 
-    protected void OnEnabled()
+    protected void OnEnable()
     {
         // Needs both a nonzero period and a coefficient other than 1; otherwise the pulse would
         // change nothing.

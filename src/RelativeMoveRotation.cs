@@ -25,7 +25,7 @@ public class RelativeMoveRotation : MonoBehaviour, IRelativeMoveUpdate
         _relativeMoveRotation -= Time.deltaTime * rotationSpeed;
     }
 
-    protected void OnEnabled()
+    protected void OnEnable()
     {
         // A zero speed marks this component as needing no update.
         _relativeMoveUpdateRequired = Math.Abs(rotationSpeed) > float.Epsilon;

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Wobbles X and Y scale independently using Perlin noise.
 /// </summary>
-public class RelativeMoveScaleNoise : IRelativeMoveUpdate
+public class RelativeMoveScaleNoise : MonoBehaviour, IRelativeMoveUpdate
 {
     private const float cNoiseScaleSpeedRandomFrom = 0.2f;
     private const float cNoiseScaleSpeedRandomTo = 0.6f;
