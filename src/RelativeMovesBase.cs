@@ -32,7 +32,7 @@ public class RelativeMovesBase : MonoBehaviour
         // changes to these values are lost.
         _initRelativeMovePosition = _transform.localPosition;
         _initRelativeMoveScale = _transform.localScale;
-        _initRelativeMoveRotation = _transform.eulerAngles.z;
+        _initRelativeMoveRotation = _transform.localEulerAngles.z;
     }
 
     protected void UpdateRelativeMoves()
@@ -76,8 +76,6 @@ public class RelativeMovesBase : MonoBehaviour
                                                                 _initRelativeMoveScale.y * relativeMoveContext.relativeMoveScale.y, 
                                                                 _transform.localScale.z);
 
-                // The base angle comes from world eulerAngles but is written as a local rotation,
-                // so they differ under a rotated parent.
                 _transform.localRotation = Quaternion.Euler(0, 0, _initRelativeMoveRotation + relativeMoveContext.relativeMoveRotation);
             }
         }

@@ -474,5 +474,31 @@ namespace Tests
             Assert.Equal(levelTime + 1f, Lps.levelTime, 2);
             Assert.Empty(Host.exceptions);
         }
+
+        [Fact]
+        public void RelativeMoveEffectsTurnPulseAndWobbleCellSkinsUnderATurnedCell()
+        {
+            var cell = new GameObject();
+            cell.transform.rotation = Quaternion.Euler(0, 0, 30);
+            GameObject Skin(Action<GameObject> addEffect)
+            {
+                var skin = new GameObject();
+                skin.SetActive(false);
+                skin.transform.SetParent(cell.transform, false);
+                skin.AddComponent<CellPrefabBase>();
+                addEffect(skin);
+                skin.SetActive(true);
+                return skin;
+            }
+            var turn = Skin(s => s.AddComponent<RelativeMoveRotation>().rotationSpeed = 90);
+            var beat = Skin(s => { var b = s.AddComponent<RelativeMoveBeat>(); b.beatPeriodTime = 1; b.beatScaleCoef = 1.2f; });
+            var noise = Skin(s => s.AddComponent<RelativeMoveScaleNoise>());
+            Host.Run(15);
+            // A quarter second: the skin turns about 21 degrees from its own angle and the beat is halfway to 1.2.
+            Assert.InRange(turn.transform.localEulerAngles.z, 338f, 340f);
+            Assert.InRange(beat.transform.localScale.x, 1.08f, 1.11f);
+            Assert.NotEqual(1f, noise.transform.localScale.x);
+            Assert.Empty(Host.exceptions);
+        }
     }
 }
