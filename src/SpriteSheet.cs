@@ -218,6 +218,7 @@ public class SpriteSheet : EffectPrefab
 		// Length of one cycle in seconds: 16 sprites at 8 fps is 2 s. Size and rotation steps are
 		// per-second rates that reach the end values after one cycle.
 		float num = (float)spriteCount / (float)framesPerSecond;
+		_sizeChangeUsed = Math.Abs((sizeStart - sizeEnd).magnitude) > float.Epsilon;
 		if (_sizeChangeUsed)
 		{
 			_sizeStep = new Vector3((sizeEnd.x - sizeStart.x) / num, (sizeEnd.y - sizeStart.y) / num, (sizeEnd.z - sizeStart.z) / num);

@@ -323,5 +323,24 @@ namespace Tests
             Assert.All(shown, e => Assert.True(e != null));
             Assert.Empty(Host.exceptions);
         }
+
+        [Fact]
+        public void ASpriteSheetGrowsFromItsStartSizeTowardsItsEndSize()
+        {
+            var go = new GameObject();
+            go.SetActive(false);
+            var sheet = go.AddComponent<SpriteSheet>();
+            sheet.spriteSheetMaterial = new Material();
+            sheet.spriteCount = 16;
+            sheet.uvAnimationTileX = 4;
+            sheet.uvAnimationTileY = 4;
+            sheet.framesPerSecond = 16;
+            sheet.sizeEnd = new Vector3(2, 2, 1);
+            go.SetActive(true);
+            // Half of the one-second cycle: halfway from size 1 to 2.
+            Host.Run(30);
+            Assert.InRange(go.transform.localScale.x, 1.45f, 1.55f);
+            Assert.Empty(Host.exceptions);
+        }
     }
 }
