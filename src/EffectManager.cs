@@ -13,17 +13,17 @@ public class EffectManager : ScriptableObject
         // prefabs are skipped.
         foreach (EffectPrefab eff in explosions)
         {
-            PreinitPrefab(eff.gameObject);
+            PreinitPrefab(eff);
         }
 
-        PreinitPrefab(explosionMain.gameObject);
+        PreinitPrefab(explosionMain);
     }
 
-    private static void PreinitPrefab(GameObject goPrefab)
+    private static void PreinitPrefab(EffectPrefab prefab)
     {
-        if (goPrefab != null)
+        if (prefab != null)
         {
-            var goEffect = (GameObject)Instantiate(goPrefab, new Vector3(0, 0, -1.5f), Quaternion.identity);
+            var goEffect = (GameObject)Instantiate(prefab.gameObject, new Vector3(0, 0, -1.5f), Quaternion.identity);
             Destroy(goEffect);
         }
     }
