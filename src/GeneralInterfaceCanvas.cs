@@ -10,6 +10,7 @@ using UnityEngine;
 public class GeneralInterfaceCanvas : SingletonMonoBehaviour<GeneralInterfaceCanvas>
 {
     private readonly Stack<PopupDialogBase> _popupDialogs = new Stack<PopupDialogBase>();
+    private int _closingDialogsCount;
 
     protected void Awake()
     {
@@ -70,6 +71,7 @@ public class GeneralInterfaceCanvas : SingletonMonoBehaviour<GeneralInterfaceCan
             // sound
             AudioManager.PlaySound(SoundClipType.ShowDialog);
 
+            _closingDialogsCount++;
             StartCoroutine(CloseDialogFadeOutCoroutine(closeDialog, dialogResult, fadeTime));
         }
     }
@@ -80,8 +82,9 @@ public class GeneralInterfaceCanvas : SingletonMonoBehaviour<GeneralInterfaceCan
 
         dialog.InvokeActionAfterDone(dialogResult);
         Destroy(dialog.gameObject);
-        // The count is checked after the fade, so a dialog shown during the fade keeps the canvas
-        // active.
-        if (_popupDialogs.Count == 0) gameObject.SetActive(false);
+        _closingDialogsCount--;
+        // The counts are checked after the fade, so a dialog shown or still fading out keeps the
+        // canvas active.
+        if (_popupDialogs.Count == 0 && _closingDialogsCount == 0) gameObject.SetActive(false);
     }
 }

@@ -97,6 +97,22 @@ namespace Tests
             Assert.Empty(Host.exceptions);
         }
 
+        [Fact]
+        public void TwoDialogsClosedInQuickSuccessionBothFinish()
+        {
+            StartProgressPath();
+            var results = new List<string>();
+            var lower = GlobalManager.instance.ShowDialog<MessageBoxDialog>(d => d.actionAfterDone = r => results.Add("lower"));
+            var upper = GlobalManager.instance.ShowDialog<MessageBoxDialog>(d => d.actionAfterDone = r => results.Add("upper"));
+            upper.CmdClose();
+            Host.Step();
+            lower.CmdClose();
+            Host.Run(30);
+            Assert.Equal(new[] { "upper", "lower" }, results);
+            Assert.True(lower == null);
+            Assert.False(GlobalManager.instance.generalInterfaceCanvas.gameObject.activeSelf);
+        }
+
         class StrayDialog : MessageBoxDialog { }
 
         [Fact]
