@@ -118,6 +118,14 @@ public class GuiNotificationTextScript : MonoBehaviour {
         _textMesh.text = notificationText;
         _textMeshEffectRed.text = notificationText;
         _textMeshEffectBlue.text = notificationText;
+        // A banner taken back from the pool starts over from Init at full alpha.
+        _textMesh.color = new Color(_textMesh.color.r, _textMesh.color.g, _textMesh.color.b, 1f);
+        _textMeshEffectRed.color = new Color(_textMeshEffectRed.color.r, _textMeshEffectRed.color.g,
+            _textMeshEffectRed.color.b, 1f);
+        _textMeshEffectBlue.color = new Color(_textMeshEffectBlue.color.r, _textMeshEffectBlue.color.g,
+            _textMeshEffectBlue.color.b, 1f);
+        _phase = GuiTextNotificationPhases.Init;
+        _phaseEndTime = 0f;
         _showTextTime = showTextTime;
         _priority = aPriority;
     }

@@ -304,6 +304,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ABannerTakenBackFromThePoolShowsItsNewText()
+        {
+            Scenes.PlayLevel("001");
+            var prefab = InstancesLevelPlay.levelSkin.notificationText;
+            Shared.ObjectPool.CreatePool(prefab, 0);
+            var banner = Shared.ObjectPool.Spawn(prefab).GetComponent<GuiNotificationTextScript>();
+            banner.Init("first", b => { });
+            Host.Run(70);
+            Assert.False(banner.gameObject.activeSelf);
+            Assert.Same(banner.gameObject, Shared.ObjectPool.Spawn(prefab));
+            banner.Init("second", b => { });
+            Host.Run(20);
+            Assert.True(banner.gameObject.activeSelf);
+            Assert.Equal(1f, banner.transform.Find("Text").GetComponent<TextMesh>().color.a);
+        }
+
+        [Fact]
         public void AnExplosionPlaysAndItsEffectGoesBackToThePool()
         {
             StartProgressPath();
