@@ -54,9 +54,8 @@ public class ShopAddBoosterDialog : PopupDialogBase
         nameText.text = Utility.RichTextFormating(GlobalManager.Localization.GetText("Booster" + _boosterType + "Name"));
         descriptionText.text = Utility.RichTextFormating(GlobalManager.Localization.GetText("Booster" + _boosterType + "Desc"));
 
-        // A strictly greater test means a balance exactly equal to one unit price still gets the
-        // not-enough-coins panel.
-        if(coinsBalance > unitPrice)
+        // A balance of at least one unit price gets the purchase panel.
+        if(coinsBalance >= unitPrice)
         {
             // Caps the slider at 50 helpers; for example 1000 coins at 30 each gives 33, while
             // 5000 at 30 would give 166 and is capped to 50.

@@ -145,6 +145,11 @@ namespace Tests
             Assert.NotNull(Scenes.Find<ShopChooseItemDialog>());
             Assert.Equal(20, Balance(Coins));
             Assert.Equal(0, Balance(StoreAssets.BOOSTER_TIME_ANOMALY_ITEM_ID));
+
+            // A balance of exactly one price offers the purchase.
+            SetBalance(Coins, StoreAssets.BOOSTER_SHIELD_PRICE);
+            var exact = GlobalManager.instance.ShowDialog<ShopAddBoosterDialog>(d => d.Init(BoosterType.Shield, null));
+            Assert.True(exact.addBoosterPanel.gameObject.activeSelf);
             Assert.Empty(Host.exceptions);
         }
 
