@@ -27,7 +27,7 @@ public class LocalizationManager {
       case SystemLanguage.Czech:
         return "cs";
       case SystemLanguage.Dutch:
-        return "de";
+        return "nl";
       case SystemLanguage.Spanish:
         return "es";
       default:

@@ -70,13 +70,14 @@ namespace Tests
             {
                 keys = new[]
                 {
-                    new LocalizationTextKey { key = "Play", items = new[] { new LocalizationTextItem { lang = "en", text = "Play" }, new LocalizationTextItem { lang = "pl", text = "Graj" } } },
+                    new LocalizationTextKey { key = "Play", items = new[] { new LocalizationTextItem { lang = "en", text = "Play" }, new LocalizationTextItem { lang = "pl", text = "Graj" }, new LocalizationTextItem { lang = "nl", text = "Speel" } } },
                     new LocalizationTextKey { key = "Empty", items = new LocalizationTextItem[0] }
                 }
             };
             var localization = new LocalizationManager(data);
             Assert.Equal("Graj", localization.GetText("Play", SystemLanguage.Polish));
             Assert.Equal("Play", localization.GetText("Play", SystemLanguage.Russian));
+            Assert.Equal("Speel", localization.GetText("Play", SystemLanguage.Dutch));
             Assert.Equal("Empty", localization.GetText("Empty", SystemLanguage.English));
             Assert.Equal("Missing", localization.GetText("Missing"));
             Host.SetSystemLanguage(SystemLanguage.Polish);
