@@ -22,7 +22,7 @@ public class SliderWithPreview : MonoBehaviour
 
     protected void OnDisable()
     {
-        slider.onValueChanged.RemoveAllListeners();
+        slider.onValueChanged.RemoveListener(SliderValueChanged);
     }
 
     #endregion

@@ -97,6 +97,11 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            _listeners.RemoveAll(l => l == call);
+        }
+
         protected override void ClearRuntime()
         {
             _listeners.Clear();
