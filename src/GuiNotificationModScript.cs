@@ -132,6 +132,10 @@ public class GuiNotificationModScript  : MonoBehaviour {
         // Removing from the manager first lets the other rows take back this slot.
         if (isFadeOutDone) {
             GuiNotificationManager.instance.ModDestroyed(this);
+            // The material copies made by the fade are not freed with the game object.
+            Destroy(_trBar.GetComponent<Renderer>().material);
+            Destroy(_trBarBackground.GetComponent<Renderer>().material);
+            Destroy(_trBackground.GetComponent<Renderer>().material);
             Destroy(gameObject);
         }
 	}
