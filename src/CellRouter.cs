@@ -40,8 +40,8 @@ public class CellRouter : CellTypeObject<ICellRouterSkin>
 		base.UpdateCellBehaviour();
 
 		// The angle is recomputed from level time each frame rather than summed, so it does not
-		// drift. Each start direction step adds 90°.
-		float rot = Mathf.Repeat((int)startRouterStartOutputDirection * 90 + _rotateSpeed * Time.timeSinceLevelLoad, 360);
+		// drift. Each start direction step turns 90° clockwise, which is -90° about z.
+		float rot = Mathf.Repeat(-(int)startRouterStartOutputDirection * 90 + _rotateSpeed * Time.timeSinceLevelLoad, 360);
 		_outVector = Quaternion.Euler(0, 0, rot) * Vector2.up;
 
 		Vector3 pos;

@@ -242,6 +242,11 @@ namespace Tests
             var upLeft = AddCell<CellCommon>(playground, -2.5f, 5.2f);
             var upRight = AddCell<CellCommon>(playground, -0.5f, 5.2f);
             var bounce = AddCell<CellBounceBack>(playground, 0, 1.5f, c => c.syncTimeShift = -0.75f);
+            var routerRight = AddCell<CellRouter>(playground, -0.5f, 6.7f, c =>
+            {
+                c.startRouterStartOutputDirection = CellRouterStartOutputDirection.Right;
+                c.timing = CellRouterTimingType.Slow;
+            });
             AddLink<LinkCommon>(start, symbolSwitch);
             AddLink<LinkCommon>(start, gate);
             AddLink<LinkCommon>(start, bounce);
@@ -249,6 +254,9 @@ namespace Tests
             AddLink<LinkOneDirection>(teleportB, router);
             AddLink<LinkCommon>(router, upLeft);
             AddLink<LinkCommon>(router, upRight);
+            AddLink<LinkCommon>(upRight, routerRight);
+            AddLink<LinkCommon>(routerRight, AddCell<CellCommon>(playground, -2f, 6.7f));
+            AddLink<LinkCommon>(routerRight, AddCell<CellCommon>(playground, 1f, 6.7f));
             PlayBuiltLevel("TestCellRules", playground);
             var entered = new List<int>();
             Lps.MoveEnd += () => entered.Add(Lps.activeCell.objectIndexNumber);
@@ -282,6 +290,10 @@ namespace Tests
             RunUntil(() => Mathf.Repeat(Time.timeSinceLevelLoad, 6) < 1f, 400);
             Walk(5);
             Assert.Equal(new[] { 5, 7 }, entered.Skip(entered.Count - 2));
+            // A router that starts pointing right sends the cursor on to the right early in a round.
+            RunUntil(() => Mathf.Repeat(Time.timeSinceLevelLoad, 6) < 1f, 400);
+            Walk(9);
+            Assert.Equal(new[] { 9, 11 }, entered.Skip(entered.Count - 2));
             Assert.False(Lps.isFrozen);
             Assert.Empty(Host.exceptions);
         }
