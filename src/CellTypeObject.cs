@@ -21,7 +21,7 @@ public abstract class CellTypeObject : MonoBehaviour
 
 		// Noise and preview offsets are added to this position every frame, so it must be read
 		// before the first DoCellMoves writes localPosition.
-		_startPosition = new Vector2(transform.position.x, transform.position.y);
+		_startPosition = new Vector2(transform.localPosition.x, transform.localPosition.y);
 		// A random phase per cell keeps neighbouring cells from drifting in step.
 		_noiseTimeShift = UnityEngine.Random.Range(0, 100000);
 		_noiseSpeed = UnityEngine.Random.Range(0.2f, 0.6f);
@@ -265,12 +265,11 @@ public abstract class CellTypeObject : MonoBehaviour
 		// position.
 		float nx = (Mathf.PerlinNoise(t, 0) - 0.5f) * 0.2f;
 		float ny = (Mathf.PerlinNoise(0, t) - 0.5f) * 0.2f;
-		// z is forced to 0 and the result is written as localPosition, while _startPosition came
-		// from world position.
+		// Written as localPosition, like _startPosition was read; z is left as it is.
 		transform.localPosition = new Vector3(
 			_startPosition.x + nx + _movePreviewShift.x,
 			_startPosition.y + ny + _movePreviewShift.y,
-			0
+			transform.localPosition.z
 		);
 	}
 

@@ -77,10 +77,14 @@ namespace Tests
             Make<PlayMakerFSM>("FSM", f => f.Fsm.States.AddRange(states(cells)));
         }
 
-        static void LoadTutorial(Func<CellObject[], FsmState[]> fsmStates)
+        static void LoadTutorial(Func<CellObject[], FsmState[]> fsmStates, Action<LevelPlaygroundScript> editPlayground = null)
         {
             states = fsmStates;
-            Host.RegisterScene("Tutorial_Basics", TutorialBasics);
+            Host.RegisterScene("Tutorial_Basics", () =>
+            {
+                TutorialBasics();
+                editPlayground?.Invoke(Scenes.Find<LevelPlaygroundScript>());
+            });
             LevelLoadingStaticData.loadLevel = Scenes.progressPathData.levels.First(l => l.tutorialBefore == "Basics");
             Scenes.Load("Tutorial_Basics");
         }
@@ -326,6 +330,25 @@ namespace Tests
             Assert.Equal(0f, play.activeCell.transform.position.y, 0.2f);
             Host.Run(60);
             Assert.Null(Scenes.Find<LevelCompletedPanel>());
+            Assert.Empty(Host.exceptions);
+        }
+
+        [Fact]
+        public void CellsOfAPlaygroundAwayFromTheOriginStayWhereTheyWerePlaced()
+        {
+            LoadTutorial(c => new[] { new FsmState("Wait", null, new TutorialWait { time = 100f }) }, playground =>
+            {
+                playground.transform.position = new Vector3(1, 2, 0);
+                playground.transform.GetChild(0).localPosition += new Vector3(0, 0, 1);
+            });
+            var cells = LevelPlayScript.instance.playground.cells.ToArray();
+            var placed = cells.Select(cell => cell.transform.position).ToArray();
+            Host.Run(30);
+            for (var i = 0; i < cells.Length; i++)
+            {
+                Assert.True(Vector2.Distance(placed[i], cells[i].transform.position) < 0.15f);
+                Assert.Equal(placed[i].z, cells[i].transform.position.z);
+            }
             Assert.Empty(Host.exceptions);
         }
     }
