@@ -94,7 +94,7 @@ public class LevelPlaygroundScript : MonoBehaviour
     public CellObject GetStartCell()
     {
         // A designer-chosen start cell wins over the loaded one.
-        return cellStartDesigner ?? cellStart;
+        return cellStartDesigner != null ? cellStartDesigner : cellStart;
     }
 
     private void AfterLevelContentLoad(bool fromFile)

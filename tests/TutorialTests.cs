@@ -351,5 +351,18 @@ namespace Tests
             }
             Assert.Empty(Host.exceptions);
         }
+
+        [Fact]
+        public void ADeletedDesignerStartCellLeavesTheLowestCellAsTheStart()
+        {
+            LoadTutorial(c => new[] { new FsmState("Wait", null, new TutorialWait { time = 100f }) }, playground =>
+            {
+                playground.cellStartDesigner = new GameObject().AddComponent<CellObject>();
+                Object.DestroyImmediate(playground.cellStartDesigner.gameObject);
+            });
+            Host.Run(2);
+            Assert.Equal(0f, LevelPlayScript.instance.activeCell.transform.position.y, 0.2f);
+            Assert.Empty(Host.exceptions);
+        }
     }
 }
