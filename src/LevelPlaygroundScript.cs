@@ -172,6 +172,7 @@ public class LevelPlaygroundScript : MonoBehaviour
             _playGroundObjectsByPosition = _playGroundObjectsByPosition.OrderBy(go => go.transform.position.y - go.GetComponentByInterface<IDisableGameObjectRules>().yBoundaryBottom).ToList();
 
             _playGroundObjectsByPositionEnableIndex = 0;
+            _playGroundObjectsByPositionDisableIndex = 0;
             if (_playGroundObjectsByPosition.Count > 0)
             {
                 _playGroundObjectsByPositionEnablePos = _playGroundObjectsByPosition[0].transform.position.y - _playGroundObjectsByPosition[0].GetComponentByInterface<IDisableGameObjectRules>().yBoundaryBottom;
@@ -307,7 +308,10 @@ public class LevelPlaygroundScript : MonoBehaviour
         foreach (var go in deletObjects)
         {
             // The children are collected first because destroying them during the index loop would
-            // shift the child indices.
+            // shift the child indices. The activator's lists let go of them too.
+            _playGroundObjectsLateDisable.Remove(go);
+            _activeCells.Remove(go.GetComponent<CellObject>());
+            _activeLinks.Remove(go.GetComponent<LinkObject>());
             DestroyImmediate(go);
         }
 

@@ -364,6 +364,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ALevelLoadedAgainAfterScrollingHidesTheCellsLeftBelow()
+        {
+            Scenes.PlayLevel("001");
+            Walk(2, 3, 4, 5, 6, 7, 8);
+            RunUntil(() => !Cell(1).gameObject.activeSelf, 400);
+            Lps.playground.ClearLevel();
+            var loading = Lps.playground.LoadFromXDoc(new XdocReader(new MemoryStream(Resources.Load<TextAsset>("Levels/001").bytes)), false);
+            while (loading.MoveNext())
+            {
+            }
+            Host.Run(2);
+            Assert.False(Cell(1).gameObject.activeSelf);
+            Assert.True(Cell(9).gameObject.activeSelf);
+            Assert.Empty(Host.exceptions);
+        }
+
+        [Fact]
         public void EnteringTheLevelEndCompletesTheLevelAndContinueGoesToTheMap()
         {
             // Level 001: eight links to the end, stars at 200, 400 and 600 points worth 10, 20 and 30 coins.
