@@ -28,8 +28,8 @@ public abstract class CellTypeObject : MonoBehaviour
 
 		_isInitialized = true;
 		// OnEnable may already have run with no skin and done nothing; this call completes
-		// behaviour init once the skin is there.
-		InitializeCellBehaviour(false);
+		// behaviour init once the skin is there, with the sync that enable missed.
+		InitializeCellBehaviour(isActiveAndEnabled);
 	}
 
 	#endregion Init stuff
