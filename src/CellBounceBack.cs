@@ -104,15 +104,15 @@ public class CellBounceBack : CellTypeObject<ICellBounceBackSkin>
 
 	#region Editor level file serialization/deserialization
 
-	public override XdocObject SerializeToXdoc()
+	public override BsonObject SerializeToBson()
 	{
-		XdocObject typeObjectData = base.SerializeToXdoc() ?? new XdocObject();
-		typeObjectData["timing"] = XdocValue.FromEnum(timing);
+		BsonObject typeObjectData = base.SerializeToBson() ?? new BsonObject();
+		typeObjectData["timing"] = BsonValue.FromEnum(timing);
 		typeObjectData["syncTimeShift"] = syncTimeShift;
 		return typeObjectData;
 	}
 
-	public override void DeserializeFromXdoc(XdocObject typeObjectData)
+	public override void DeserializeFromBson(BsonObject typeObjectData)
 	{
 		timing = typeObjectData["timing"].GetEnum<CellBounceBackTimingType>();
 		if (typeObjectData.ContainsKey("syncTimeShift"))

@@ -56,14 +56,14 @@ public class CellLevelEnd : CellTypeObject<ICellLevelEndSkin>
 
 	#region Editor level file serialization/deserialization
 
-	public override XdocObject SerializeToXdoc()
+	public override BsonObject SerializeToBson()
 	{
-		XdocObject typeObjectData = base.SerializeToXdoc() ?? new XdocObject();
+		BsonObject typeObjectData = base.SerializeToBson() ?? new BsonObject();
 		typeObjectData["skewRotation"] = skewRotation;
 		return typeObjectData;
 	}
 
-	public override void DeserializeFromXdoc(XdocObject typeObjectData)
+	public override void DeserializeFromBson(BsonObject typeObjectData)
 	{
 		if (typeObjectData.ContainsKey("skewRotation"))
 		{

@@ -5,9 +5,9 @@ using UnityEngine;
 
 /// <summary>
 /// A board cell. Holds links to neighbouring cells and visited and destroyed state, and saves and
-/// loads itself as an Xdoc.
+/// loads itself as a Bson object.
 /// </summary>
-public class CellObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectRules, IXdocGameObjectSerializable, IXdocSerializable
+public class CellObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectRules, IBsonGameObjectSerializable, IBsonSerializable
 {
 	private Transform _tr;
 
@@ -153,32 +153,32 @@ public class CellObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectR
 		}
 	}
 
-	public void SaveToXdoc(XdocObject xdocObject)
+	public void SaveToBson(BsonObject bsonObject)
 	{
-		xdocObject["idx.number"] = objectIndexNumber;
-		xdocObject["position"] = base.transform.position;
-		xdocObject["sizeType"] = sizeType;
+		bsonObject["idx.number"] = objectIndexNumber;
+		bsonObject["position"] = base.transform.position;
+		bsonObject["sizeType"] = sizeType;
 		// A cell whose type cannot be determined is saved as Common.
-		xdocObject["type"] = (int)(CellTypeUtils.GetCellTypeFromGameObject(base.gameObject) ?? CellType.Common);
-		XdocObject xdocObject2 = cellTypeObject.SerializeToXdoc();
-		if (xdocObject2 != null)
+		bsonObject["type"] = (int)(CellTypeUtils.GetCellTypeFromGameObject(base.gameObject) ?? CellType.Common);
+		BsonObject bsonObject2 = cellTypeObject.SerializeToBson();
+		if (bsonObject2 != null)
 		{
-			xdocObject["typeObjectData"] = xdocObject2;
+			bsonObject["typeObjectData"] = bsonObject2;
 		}
 	}
 
-	public void LoadFromXdoc(XdocObject xdocObject)
+	public void LoadFromBson(BsonObject bsonObject)
 	{
-		objectIndexNumber = (int)xdocObject["idx.number"];
-		base.transform.position = (Vector3)xdocObject["position"];
-		sizeType = (int)xdocObject["sizeType"];
-		CellType type = (CellType)(int)xdocObject["type"];
+		objectIndexNumber = (int)bsonObject["idx.number"];
+		base.transform.position = (Vector3)bsonObject["position"];
+		sizeType = (int)bsonObject["sizeType"];
+		CellType type = (CellType)(int)bsonObject["type"];
 		// Loading adds a new type component for the saved type. typeObjectData is optional.
 		CellTypeObject cellTypeObject = (CellTypeObject)base.gameObject.AddComponent(CellTypeUtils.GetCellClrType(type));
-		if (xdocObject.ContainsKey("typeObjectData"))
+		if (bsonObject.ContainsKey("typeObjectData"))
 		{
-			XdocObject dataSource = (XdocObject)xdocObject["typeObjectData"];
-			cellTypeObject.DeserializeFromXdoc(dataSource);
+			BsonObject dataSource = (BsonObject)bsonObject["typeObjectData"];
+			cellTypeObject.DeserializeFromBson(dataSource);
 		}
 	}
 

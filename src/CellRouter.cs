@@ -77,16 +77,16 @@ public class CellRouter : CellTypeObject<ICellRouterSkin>
 
 	#region Editor level file serialization/deserialization
 
-	public override XdocObject SerializeToXdoc()
+	public override BsonObject SerializeToBson()
 	{
-		XdocObject typeObjectData = base.SerializeToXdoc() ?? new XdocObject();
-		typeObjectData["startDirection"] = XdocValue.FromEnum(startRouterStartOutputDirection);
-	   	typeObjectData["timing"] = XdocValue.FromEnum(timing);
+		BsonObject typeObjectData = base.SerializeToBson() ?? new BsonObject();
+		typeObjectData["startDirection"] = BsonValue.FromEnum(startRouterStartOutputDirection);
+	   	typeObjectData["timing"] = BsonValue.FromEnum(timing);
 	    typeObjectData["reverse"] = reverse;
 		return typeObjectData;
 	}
 
-	public override void DeserializeFromXdoc(XdocObject typeObjectData)
+	public override void DeserializeFromBson(BsonObject typeObjectData)
 	{
 		startRouterStartOutputDirection = typeObjectData["startDirection"].GetEnum<CellRouterStartOutputDirection>();
 		if (typeObjectData.ContainsKey("timing"))
@@ -100,7 +100,7 @@ public class CellRouter : CellTypeObject<ICellRouterSkin>
 			timing = CellRouterTimingType.Standard;
 		}
 
-		XdocValue v;
+		BsonValue v;
 		if (typeObjectData.TryGetValue("reverse", out v))
 		{
 			reverse = v.boolValue;

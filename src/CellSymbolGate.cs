@@ -83,15 +83,15 @@ public class CellSymbolGate : CellTypeObject<ICellSymbolGateSkin>
 
 	#region Editor level file serialization/deserialization
 
-	public override XdocObject SerializeToXdoc()
+	public override BsonObject SerializeToBson()
 	{
-		XdocObject typeObjectData = base.SerializeToXdoc() ?? new XdocObject();
-		typeObjectData["symbol"] = XdocValue.FromEnum(symbol);
+		BsonObject typeObjectData = base.SerializeToBson() ?? new BsonObject();
+		typeObjectData["symbol"] = BsonValue.FromEnum(symbol);
 		typeObjectData["symbolCountRequired"] = symbolCountRequired;
 		return typeObjectData;
 	}
 
-	public override void DeserializeFromXdoc(XdocObject typeObjectData)
+	public override void DeserializeFromBson(BsonObject typeObjectData)
 	{
 		symbol = typeObjectData["symbol"].GetEnum<CellSymbolType>();
 		symbolCountRequired = (int)typeObjectData["symbolCountRequired"];

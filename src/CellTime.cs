@@ -32,14 +32,14 @@ public class CellTime : CellTypeObjectReward
 	#endregion Cell behaviour
 	#region Editor level file serialization/deserialization
 
-	public override XdocObject SerializeToXdoc()
+	public override BsonObject SerializeToBson()
 	{
-		XdocObject typeObjectData = base.SerializeToXdoc() ?? new XdocObject();
-		typeObjectData["timeValue"] = XdocValue.FromEnum(timeValue);
+		BsonObject typeObjectData = base.SerializeToBson() ?? new BsonObject();
+		typeObjectData["timeValue"] = BsonValue.FromEnum(timeValue);
 		return typeObjectData;
 	}
 
-	public override void DeserializeFromXdoc(XdocObject typeObjectData)
+	public override void DeserializeFromBson(BsonObject typeObjectData)
 	{
 		timeValue = typeObjectData["timeValue"].GetEnum<TimeValueType>();
 	}

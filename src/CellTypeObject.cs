@@ -279,15 +279,15 @@ public abstract class CellTypeObject : MonoBehaviour
 	public abstract CellType cellType { get; }
 
 	/// <summary>
-	/// The base adds no data. Overrides use "?? new XdocObject()" so each level still builds on a
+	/// The base adds no data. Overrides use "?? new BsonObject()" so each level still builds on a
 	/// fresh object.
 	/// </summary>
-	public virtual XdocObject SerializeToXdoc()
+	public virtual BsonObject SerializeToBson()
 	{
 		return null;
 	}
 
-	public virtual void DeserializeFromXdoc(XdocObject typeObjectData)
+	public virtual void DeserializeFromBson(BsonObject typeObjectData)
 	{
 	}
 

@@ -10,7 +10,7 @@ using Shared;
 /// moves.
 /// </summary>
 [ExecuteInEditMode]
-public class DecorationObject : RelativeMovesBase, IIndexedObjectType, IDisableGameObjectRules, IXdocGameObjectSerializable, IRelativeMoveUpdate {
+public class DecorationObject : RelativeMovesBase, IIndexedObjectType, IDisableGameObjectRules, IBsonGameObjectSerializable, IRelativeMoveUpdate {
 	
 	private int _objectIndexNumber;
 	public DecorationType decorationType;
@@ -331,48 +331,48 @@ public class DecorationObject : RelativeMovesBase, IIndexedObjectType, IDisableG
 	/// Writes both the numeric and the named type; loading prefers the name. Zero rotation, fall
 	/// and delay are not written.
 	/// </summary>
-	public void SaveToXdoc(XdocObject xdocObject) {
+	public void SaveToBson(BsonObject bsonObject) {
 		
-		xdocObject["idx.number"] = this.objectIndexNumber;
-		xdocObject["type"] = (int)decorationType;
-		xdocObject["typeName"] = decorationType.ToString();
-		xdocObject["layer"] = layer.ToString();
+		bsonObject["idx.number"] = this.objectIndexNumber;
+		bsonObject["type"] = (int)decorationType;
+		bsonObject["typeName"] = decorationType.ToString();
+		bsonObject["layer"] = layer.ToString();
 		
 		//serialization of transform - splitted justly for acurate positions in pixels
-		SerializationHelper.SaveToXdocBasicLayout(transform, xdocObject);
+		SerializationHelper.SaveToBsonBasicLayout(transform, bsonObject);
 
 		if (Mathf.Abs(rotationSpeed) > float.Epsilon) {
-			xdocObject["rotationSpeed"] = rotationSpeed;
+			bsonObject["rotationSpeed"] = rotationSpeed;
 		}
 		
 		//relative move parts
 		if (Mathf.Abs(fallMove.magnitude) > float.Epsilon) {
-			xdocObject["fallMove"] = fallMove;
+			bsonObject["fallMove"] = fallMove;
 		}
 		
 		if (Mathf.Abs(fallMoveDelay) > float.Epsilon) {
-			xdocObject["fallMoveDelay"] = fallMoveDelay;
+			bsonObject["fallMoveDelay"] = fallMoveDelay;
 		}
 	}
 	
-	public void LoadFromXdoc(XdocObject xdocObject) {
+	public void LoadFromBson(BsonObject bsonObject) {
 		
-		objectIndexNumber = (int) xdocObject["idx.number"];
+		objectIndexNumber = (int) bsonObject["idx.number"];
 		
-		if (xdocObject.ContainsKey("typeName")) {
+		if (bsonObject.ContainsKey("typeName")) {
 			
-			string selTypeName = (string)xdocObject["typeName"];
+			string selTypeName = (string)bsonObject["typeName"];
 			// Enum.Parse throws when the stored name is not in DecorationType.
 			decorationType = (DecorationType)(int)Enum.Parse(typeof(DecorationType), selTypeName);
 		}
 		else {
 			
-			decorationType = (DecorationType) (int) xdocObject["type"];	
+			decorationType = (DecorationType) (int) bsonObject["type"];	
 		}
 		
-		if (xdocObject.ContainsKey("layer")) {
+		if (bsonObject.ContainsKey("layer")) {
 			
-			string selLayerName = (string)xdocObject["layer"];
+			string selLayerName = (string)bsonObject["layer"];
 			layer = (DecorationLayer)(int)Enum.Parse(typeof(DecorationLayer), selLayerName);
 		}
 		else {
@@ -381,27 +381,27 @@ public class DecorationObject : RelativeMovesBase, IIndexedObjectType, IDisableG
 			layer = DecorationLayer.Normal;
 		}
 		
-		SerializationHelper.LoadFromXdocBasicLayout(transform, xdocObject);
+		SerializationHelper.LoadFromBsonBasicLayout(transform, bsonObject);
 		
 		// Missing rotationSpeed and fallMove keep the current field values; only fallMoveDelay is
 		// reset to 0.
-		if (xdocObject.ContainsKey("rotationSpeed")) { 
-			rotationSpeed = (float) xdocObject["rotationSpeed"];
+		if (bsonObject.ContainsKey("rotationSpeed")) { 
+			rotationSpeed = (float) bsonObject["rotationSpeed"];
 		}
 		
-		if (xdocObject.ContainsKey("fallMove")) {
-			fallMove = (Vector2)xdocObject["fallMove"];
+		if (bsonObject.ContainsKey("fallMove")) {
+			fallMove = (Vector2)bsonObject["fallMove"];
 		}
 		
-		if (xdocObject.ContainsKey("fallMoveDelay")) {
-			fallMoveDelay = (float)xdocObject["fallMoveDelay"];
+		if (bsonObject.ContainsKey("fallMoveDelay")) {
+			fallMoveDelay = (float)bsonObject["fallMoveDelay"];
 		} else {
 			fallMoveDelay = 0;
 		}
 	}
 
 	/// <summary>
-	/// Runs once the whole level has loaded; z depends on the layer read in LoadFromXdoc.
+	/// Runs once the whole level has loaded; z depends on the layer read in LoadFromBson.
 	/// </summary>
 	public void InitAfterLoad(LevelPlaygroundScript levelPlayground) {
 

@@ -297,7 +297,7 @@ public class LevelPlayScript : SingletonMonoBehaviour<LevelPlayScript>, ILevelAf
         {
             using (var stream = new MemoryStream(levelAsset.bytes))
             {
-                var loading = playground.LoadFromXDoc(new XdocReader(stream), false);
+                var loading = playground.LoadFromBson(new BsonReader(stream), false);
                 while (loading.MoveNext())
                 {
                 }

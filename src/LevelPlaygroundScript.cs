@@ -383,75 +383,75 @@ public class LevelPlaygroundScript : MonoBehaviour
     /// Stream order: levelInfo, all cells, cellsBlockEnd, then links, decorations and levelEnd.
     /// Links can resolve cells only after the block end marker.
     /// </summary>
-    public void SaveToXDoc(XdocWriter xdocWriter)
+    public void SaveToBson(BsonWriter bsonWriter)
     {
         var cellObjects = GetComponentsInChildren<CellObject>(true);
         var linkObjects = GetComponentsInChildren<LinkObject>(true);
         var decorationObjects = GetComponentsInChildren<DecorationObject>(true);
 
-        var docLevelInfo = new XdocObject();
+        var docLevelInfo = new BsonObject();
 
-        docLevelInfo["objectType"] = (XdocValue)"levelInfo";
-        docLevelInfo["moveSpeed"] = (XdocValue)moveSpeed;
-        docLevelInfo["scrollSpeed"] = (XdocValue)scrollSpeed;
+        docLevelInfo["objectType"] = (BsonValue)"levelInfo";
+        docLevelInfo["moveSpeed"] = (BsonValue)moveSpeed;
+        docLevelInfo["scrollSpeed"] = (BsonValue)scrollSpeed;
 
         if (cellStart != null)
         {
-            docLevelInfo["cellStart"] = (XdocValue)cellStart.objectIndexNumber;
+            docLevelInfo["cellStart"] = (BsonValue)cellStart.objectIndexNumber;
         }
-        docLevelInfo["scoreLimitStar1"] = (XdocValue)scoreLimitStar1;
-        docLevelInfo["scoreLimitStar2"] = (XdocValue)scoreLimitStar2;
-        docLevelInfo["scoreLimitStar3"] = (XdocValue)scoreLimitStar3;
-        docLevelInfo["scoreLimitMax"] = (XdocValue)scoreLimitMax;
-        docLevelInfo["cellsCount"] = (XdocValue)cellObjects.Length;
-        docLevelInfo["linksCount"] = (XdocValue)linkObjects.Length;
-        docLevelInfo["decorationsCount"] = (XdocValue)decorationObjects.Length;
+        docLevelInfo["scoreLimitStar1"] = (BsonValue)scoreLimitStar1;
+        docLevelInfo["scoreLimitStar2"] = (BsonValue)scoreLimitStar2;
+        docLevelInfo["scoreLimitStar3"] = (BsonValue)scoreLimitStar3;
+        docLevelInfo["scoreLimitMax"] = (BsonValue)scoreLimitMax;
+        docLevelInfo["cellsCount"] = (BsonValue)cellObjects.Length;
+        docLevelInfo["linksCount"] = (BsonValue)linkObjects.Length;
+        docLevelInfo["decorationsCount"] = (BsonValue)decorationObjects.Length;
         // The total object count is stored so the loader can size its progress batches.
-        docLevelInfo["gameObjectsCount"] = (XdocValue)(cellObjects.Length + linkObjects.Length + decorationObjects.Length);
+        docLevelInfo["gameObjectsCount"] = (BsonValue)(cellObjects.Length + linkObjects.Length + decorationObjects.Length);
 
-        xdocWriter.EncodeDocument(docLevelInfo);
+        bsonWriter.EncodeDocument(docLevelInfo);
 
         foreach (var cellObject in cellObjects)
         {
-            var docCellObject = new XdocObject();
-            docCellObject["objectType"] = (XdocValue)"cell";
-            cellObject.SaveToXdoc(docCellObject);
+            var docCellObject = new BsonObject();
+            docCellObject["objectType"] = (BsonValue)"cell";
+            cellObject.SaveToBson(docCellObject);
 
-            xdocWriter.EncodeDocument(docCellObject);
+            bsonWriter.EncodeDocument(docCellObject);
         }
 
-        var docCellsBlockEnd = new XdocObject();
-        docCellsBlockEnd["objectType"] = (XdocValue)"cellsBlockEnd";
-        xdocWriter.EncodeDocument(docCellsBlockEnd);
+        var docCellsBlockEnd = new BsonObject();
+        docCellsBlockEnd["objectType"] = (BsonValue)"cellsBlockEnd";
+        bsonWriter.EncodeDocument(docCellsBlockEnd);
 
         foreach (var linkObject in linkObjects)
         {
-            var docLinkObject = new XdocObject();
-            docLinkObject["objectType"] = (XdocValue)"link";
-            linkObject.SaveToXdoc(docLinkObject);
+            var docLinkObject = new BsonObject();
+            docLinkObject["objectType"] = (BsonValue)"link";
+            linkObject.SaveToBson(docLinkObject);
 
-            xdocWriter.EncodeDocument(docLinkObject);
+            bsonWriter.EncodeDocument(docLinkObject);
         }
 
         foreach (var decorationObject in decorationObjects)
         {
-            var docDecorationObject = new XdocObject();
-            docDecorationObject["objectType"] = (XdocValue) "decoration";
-            decorationObject.SaveToXdoc(docDecorationObject);
+            var docDecorationObject = new BsonObject();
+            docDecorationObject["objectType"] = (BsonValue) "decoration";
+            decorationObject.SaveToBson(docDecorationObject);
 
-            xdocWriter.EncodeDocument(docDecorationObject);
+            bsonWriter.EncodeDocument(docDecorationObject);
         }
 
-        var docLevelEnd = new XdocObject();
-        docLevelEnd["objectType"] = (XdocValue)"levelEnd";
-        xdocWriter.EncodeDocument(docLevelEnd);
+        var docLevelEnd = new BsonObject();
+        docLevelEnd["objectType"] = (BsonValue)"levelEnd";
+        bsonWriter.EncodeDocument(docLevelEnd);
     }
 
     /// <summary>
     /// Reads documents until a levelEnd document is found. When coroutine is set, it yields so
     /// progress can be drawn.
     /// </summary>
-    public IEnumerator<YieldInstruction> LoadFromXDoc(XdocReader xdocReader, bool coroutine)
+    public IEnumerator<YieldInstruction> LoadFromBson(BsonReader bsonReader, bool coroutine)
     {
         System.Action<float> progressProgressStepUpdate = progress =>
         {
@@ -477,12 +477,12 @@ public class LevelPlaygroundScript : MonoBehaviour
         }
         var gameObjectsCounter = 0;
 
-        XdocObject xdocLevelInfo = null;
+        BsonObject bsonLevelInfo = null;
         string objectType;
         do
         {
 
-            var docObject = xdocReader.DecodeDocument();
+            var docObject = bsonReader.DecodeDocument();
 
             gameObjectsCounter++;
             if (gameObjectsCounter % loadBatchCount == 0)
@@ -502,24 +502,24 @@ public class LevelPlaygroundScript : MonoBehaviour
             {
                 case "levelInfo":
                 {
-                    xdocLevelInfo = docObject;
+                    bsonLevelInfo = docObject;
 
-                    moveSpeed = (float)xdocLevelInfo["moveSpeed"];
+                    moveSpeed = (float)bsonLevelInfo["moveSpeed"];
                     // A missing or zero move speed defaults to 6.
                     if (moveSpeed < 0.01f)
                     {
                         moveSpeed = 6;
                     }
-                    scrollSpeed = (float)xdocLevelInfo["scrollSpeed"];
+                    scrollSpeed = (float)bsonLevelInfo["scrollSpeed"];
 
-                    scoreLimitStar1 = (int)xdocLevelInfo["scoreLimitStar1"];
-                    scoreLimitStar2 = (int)xdocLevelInfo["scoreLimitStar2"];
-                    scoreLimitStar3 = (int)xdocLevelInfo["scoreLimitStar3"];
-                    scoreLimitMax = (int)xdocLevelInfo["scoreLimitMax"];
+                    scoreLimitStar1 = (int)bsonLevelInfo["scoreLimitStar1"];
+                    scoreLimitStar2 = (int)bsonLevelInfo["scoreLimitStar2"];
+                    scoreLimitStar3 = (int)bsonLevelInfo["scoreLimitStar3"];
+                    scoreLimitMax = (int)bsonLevelInfo["scoreLimitMax"];
 
-                    if (xdocLevelInfo.ContainsKey("gameObjectsCount"))
+                    if (bsonLevelInfo.ContainsKey("gameObjectsCount"))
                     {
-                        gameObjectsCount = (int)xdocLevelInfo["gameObjectsCount"];
+                        gameObjectsCount = (int)bsonLevelInfo["gameObjectsCount"];
                         if (gameObjectsCount < 1)
                         {
                             gameObjectsCount = 50;
@@ -546,7 +546,7 @@ public class LevelPlaygroundScript : MonoBehaviour
                     }
 
                     var cellObject = goCell.AddComponent<CellObject>();
-                    cellObject.LoadFromXdoc(docObject);
+                    cellObject.LoadFromBson(docObject);
 
                     cellObject.transform.SetParent(transform);
                     // Cells go first among the children and links go last.
@@ -573,7 +573,7 @@ public class LevelPlaygroundScript : MonoBehaviour
                     }
 
                     var linkObject = goLink.AddComponent<LinkObject>();
-                    linkObject.LoadFromXdoc(docObject);
+                    linkObject.LoadFromBson(docObject);
 
                     linkObject.transform.SetParent(transform);
                     linkObject.transform.SetAsLastSibling();
@@ -590,7 +590,7 @@ public class LevelPlaygroundScript : MonoBehaviour
                         goDecoration.SetActive(false);
                     }
                     var decorationObject = goDecoration.AddComponent<DecorationObject>();
-                    decorationObject.LoadFromXdoc(docObject);
+                    decorationObject.LoadFromBson(docObject);
 
                     decorationObject.transform.SetParent(transform);
                     decorationObject.InitAfterLoad(this);
@@ -605,9 +605,9 @@ public class LevelPlaygroundScript : MonoBehaviour
             yield return null;
         }
 
-        if (xdocLevelInfo != null && xdocLevelInfo.ContainsKey("cellStart"))
+        if (bsonLevelInfo != null && bsonLevelInfo.ContainsKey("cellStart"))
         {
-            var cellStartIndex = (int)xdocLevelInfo["cellStart"];
+            var cellStartIndex = (int)bsonLevelInfo["cellStart"];
             cellStart = FindCellObjectByIndexNumber(cellStartIndex);
         }
 

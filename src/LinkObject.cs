@@ -7,7 +7,7 @@ using System;
 /// until InitAfterLoad resolves them.
 /// </summary>
 [ExecuteInEditMode]
-public class LinkObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectRules, IXdocGameObjectSerializable {
+public class LinkObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectRules, IBsonGameObjectSerializable {
 	
 	[SerializeField, HideInInspector]
 	private int _objectIndexNumber;
@@ -204,62 +204,62 @@ public class LinkObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectR
 
 	#region serialization
 
-	public void SaveToXdoc(XdocObject xdocObject) {
+	public void SaveToBson(BsonObject bsonObject) {
 		
-		xdocObject["idx.number"] = objectIndexNumber;
+		bsonObject["idx.number"] = objectIndexNumber;
 		
 		//type of link settings is stored in prefab object type
-		xdocObject["type"] = (int) (LinkTypeUtils.GetLinkTypeFromGameObject(gameObject) ?? LinkType.Common);
+		bsonObject["type"] = (int) (LinkTypeUtils.GetLinkTypeFromGameObject(gameObject) ?? LinkType.Common);
 		
 		// An end without a name is not written, so it loads as unconnected.
 		if (cellA != null && !String.IsNullOrEmpty(cellA.name)) {
 			
-			xdocObject["cellA"] = cellA.objectIndexNumber;
+			bsonObject["cellA"] = cellA.objectIndexNumber;
 		}
 		
 		if (cellB != null && !String.IsNullOrEmpty(cellB.name)) {
 			
-			xdocObject["cellB"] = cellB.objectIndexNumber;
+			bsonObject["cellB"] = cellB.objectIndexNumber;
 		}
 		
 		//serialize cellSettings data from Link component (it is not mandatory that they are filled)
-		var typeObjectData = linkTypeObject.SerializeToXdoc();
+		var typeObjectData = linkTypeObject.SerializeToBson();
 		if (typeObjectData != null) {
 
-			xdocObject["typeObjectData"] = typeObjectData;
+			bsonObject["typeObjectData"] = typeObjectData;
 		}
 	}
 
 	private int? _initCellA;
 	private int? _initCellB;
 
-	public void LoadFromXdoc(XdocObject xdocObject) {
+	public void LoadFromBson(BsonObject bsonObject) {
 		
-		objectIndexNumber = (int) xdocObject["idx.number"];
+		objectIndexNumber = (int) bsonObject["idx.number"];
 		
 		//stored links
 		//store to _initCellA & _initCellB (it will be joined later during levelPlayground load)
-		if (xdocObject.ContainsKey("cellA")) { 
+		if (bsonObject.ContainsKey("cellA")) { 
 			
-			_initCellA = (int)xdocObject["cellA"];
+			_initCellA = (int)bsonObject["cellA"];
 		}
 		
-		if (xdocObject.ContainsKey("cellB")) { 
+		if (bsonObject.ContainsKey("cellB")) { 
 			
-			_initCellB = (int)xdocObject["cellB"];
+			_initCellB = (int)bsonObject["cellB"];
 		}
 
 		//add LinkTypeObject
-		var linkType = (LinkType) (int) xdocObject["type"];
+		var linkType = (LinkType) (int) bsonObject["type"];
 		// The type component is created from the saved type, then given its own data when
 		// typeObjectData is present.
 		var linkTypeObject = (LinkTypeObject)gameObject.AddComponent(LinkTypeUtils.GetLinkClrType(linkType));
 		
-		if (xdocObject.ContainsKey("typeObjectData")) {
+		if (bsonObject.ContainsKey("typeObjectData")) {
 
 
-			var typeObjectData = (XdocObject) xdocObject["typeObjectData"];
-			linkTypeObject.DeserializeFromXdoc(typeObjectData);
+			var typeObjectData = (BsonObject) bsonObject["typeObjectData"];
+			linkTypeObject.DeserializeFromBson(typeObjectData);
 		}
 	}
 	

@@ -214,12 +214,12 @@ public abstract class LinkTypeObject : MonoBehaviour {
 	/// <summary>
 	/// Null means no type data is written.
 	/// </summary>
-	public virtual XdocObject SerializeToXdoc() {
+	public virtual BsonObject SerializeToBson() {
 
 		return null;
 	}
 
-	public virtual void DeserializeFromXdoc(XdocObject typeObjectData) {
+	public virtual void DeserializeFromBson(BsonObject typeObjectData) {
 
 	}
 }

@@ -5,7 +5,7 @@ using Shared;
 using UnityEngine;
 
 /// <summary>
-/// The player's progress over the levels, kept in the secure player prefs as Base64 of the Xdoc
+/// The player's progress over the levels, kept in the secure player prefs as Base64 of the Bson
 /// documents that PlayerProgressInfo writes. Loaded on first access.
 /// </summary>
 public static class PlayerProgressData
@@ -79,7 +79,7 @@ public static class PlayerProgressData
                 var loaded = new PlayerProgressInfo();
                 using (var stream = new MemoryStream(Convert.FromBase64String(stored)))
                 {
-                    loaded.XdocDeserialize(new XdocReader(stream));
+                    loaded.BsonDeserialize(new BsonReader(stream));
                 }
                 _data = loaded;
             }
@@ -105,7 +105,7 @@ public static class PlayerProgressData
     {
         using (var stream = new MemoryStream())
         {
-            data.XdocSerialize(new XdocWriter(stream));
+            data.BsonSerialize(new BsonWriter(stream));
             SecurePlayerPrefs.SetString(cPrefsKey, Convert.ToBase64String(stream.ToArray()), cPrefsPassword);
         }
         PlayerPrefs.Save();

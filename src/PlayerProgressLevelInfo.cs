@@ -27,20 +27,20 @@ public class PlayerProgressLevelInfo
     /// Every field except levelBonusSuccess must be present with the cast type, or the cast fails;
     /// levelBonusSuccess defaults to 0 so documents written without it still load.
     /// </summary>
-    public PlayerProgressLevelInfo(XdocObject xdocObject)
+    public PlayerProgressLevelInfo(BsonObject bsonObject)
     {
-        levelName = (string)xdocObject["levelName"];
-        starsCount = (int)xdocObject["starsCount"];
-        maxAccuracy = (float)xdocObject["maxAccuracy"];
-        maxScore = (int)xdocObject["maxScore"];
-        minMoves = (int)xdocObject["minMoves"];
-        lastPlayTime = (DateTime)xdocObject["lastPlayTime"];
-        playedSecondsSum = (int)xdocObject["playedSecondsSum"];
-        playedCountSuccess = (int)xdocObject["playedCountSuccess"];
-        playedCountFail = (int)xdocObject["playedCountFail"];
+        levelName = (string)bsonObject["levelName"];
+        starsCount = (int)bsonObject["starsCount"];
+        maxAccuracy = (float)bsonObject["maxAccuracy"];
+        maxScore = (int)bsonObject["maxScore"];
+        minMoves = (int)bsonObject["minMoves"];
+        lastPlayTime = (DateTime)bsonObject["lastPlayTime"];
+        playedSecondsSum = (int)bsonObject["playedSecondsSum"];
+        playedCountSuccess = (int)bsonObject["playedCountSuccess"];
+        playedCountFail = (int)bsonObject["playedCountFail"];
 
-        if (xdocObject.ContainsKey("levelBonusSuccess"))
-            levelBonusSuccess = (int)xdocObject["levelBonusSuccess"];
+        if (bsonObject.ContainsKey("levelBonusSuccess"))
+            levelBonusSuccess = (int)bsonObject["levelBonusSuccess"];
         else
             levelBonusSuccess = 0;
     }
@@ -67,18 +67,18 @@ public class PlayerProgressLevelInfo
     /// <summary>
     /// Writes the same keys the reading constructor expects, always including levelBonusSuccess.
     /// </summary>
-    public void SerializeToXdoc(XdocObject xdocObject)
+    public void SerializeToBson(BsonObject bsonObject)
     {
-        xdocObject["levelName"] = levelName;
-        xdocObject["starsCount"] = starsCount;
-        xdocObject["maxAccuracy"] = maxAccuracy;
-        xdocObject["maxScore"] = maxScore;
-        xdocObject["minMoves"] = minMoves;
-        xdocObject["lastPlayTime"] = lastPlayTime;
-        xdocObject["playedSecondsSum"] = playedSecondsSum;
-        xdocObject["playedCountSuccess"] = playedCountSuccess;
-        xdocObject["playedCountFail"] = playedCountFail;
-        xdocObject["levelBonusSuccess"] = levelBonusSuccess;
+        bsonObject["levelName"] = levelName;
+        bsonObject["starsCount"] = starsCount;
+        bsonObject["maxAccuracy"] = maxAccuracy;
+        bsonObject["maxScore"] = maxScore;
+        bsonObject["minMoves"] = minMoves;
+        bsonObject["lastPlayTime"] = lastPlayTime;
+        bsonObject["playedSecondsSum"] = playedSecondsSum;
+        bsonObject["playedCountSuccess"] = playedCountSuccess;
+        bsonObject["playedCountFail"] = playedCountFail;
+        bsonObject["levelBonusSuccess"] = levelBonusSuccess;
     }
 
     /// <summary>
@@ -126,20 +126,20 @@ public class PlayerProgressInfo
 
     /// <summary>
     /// Reads a header document first, then exactly levelsCount level documents in order; this must
-    /// mirror XdocSerialize.
+    /// mirror BsonSerialize.
     /// </summary>
-    public void XdocDeserialize(XdocReader xdocReader)
+    public void BsonDeserialize(BsonReader bsonReader)
     {
-        var mainXdocObject = xdocReader.DecodeDocument();
-        var levelsLen = (int)mainXdocObject["levelsCount"];
-        newSystemCheckStarsCount = (int)mainXdocObject["newSystemCheckStarsCount"];
+        var mainBsonObject = bsonReader.DecodeDocument();
+        var levelsLen = (int)mainBsonObject["levelsCount"];
+        newSystemCheckStarsCount = (int)mainBsonObject["newSystemCheckStarsCount"];
 
         var levelsList = new List<PlayerProgressLevelInfo>();
 
         for (var i = 0; i < levelsLen; i++)
         {
-            var xdocObject = xdocReader.DecodeDocument();
-            levelsList.Add(new PlayerProgressLevelInfo(xdocObject));
+            var bsonObject = bsonReader.DecodeDocument();
+            levelsList.Add(new PlayerProgressLevelInfo(bsonObject));
         }
 
         levels = levelsList.ToArray();
@@ -148,18 +148,18 @@ public class PlayerProgressInfo
     /// <summary>
     /// Header with the level count goes first so the reader knows how many level documents follow.
     /// </summary>
-    public void XdocSerialize(XdocWriter xdocWriter)
+    public void BsonSerialize(BsonWriter bsonWriter)
     {
-        var mainXdocObject = new XdocObject();
-        mainXdocObject["levelsCount"] = levels.Length;
-        mainXdocObject["newSystemCheckStarsCount"] = newSystemCheckStarsCount;
-        xdocWriter.EncodeDocument(mainXdocObject);
+        var mainBsonObject = new BsonObject();
+        mainBsonObject["levelsCount"] = levels.Length;
+        mainBsonObject["newSystemCheckStarsCount"] = newSystemCheckStarsCount;
+        bsonWriter.EncodeDocument(mainBsonObject);
         for (var i = 0; i < levels.Length; i++)
         {
             var levelInfo = levels[i];
-            var xdocObject = new XdocObject();
-            levelInfo.SerializeToXdoc(xdocObject);
-            xdocWriter.EncodeDocument(xdocObject);
+            var bsonObject = new BsonObject();
+            levelInfo.SerializeToBson(bsonObject);
+            bsonWriter.EncodeDocument(bsonObject);
         }
     }
 }

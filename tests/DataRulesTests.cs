@@ -9,47 +9,47 @@ namespace Tests
     public class DataRulesTests : EngineTest
     {
         [Fact]
-        public void XdocValueConvertsBetweenNumberKindsAndRefusesOthers()
+        public void BsonValueConvertsBetweenNumberKindsAndRefusesOthers()
         {
-            XdocValue i = 7;
+            BsonValue i = 7;
             Assert.Equal(7.0, i.doubleValue);
             Assert.Equal("7", i.stringValue);
             Assert.Equal(7f, i.floatValue);
-            Assert.Equal(3, new XdocValue(3.9).int32Value);
-            Assert.True(double.IsNaN(new XdocValue().doubleValue));
-            Assert.Equal("ab", new XdocValue("ab\0\0").stringValue);
-            Assert.Equal(new Vector2(1, 2), new XdocValue(new Vector3(1, 2, 3)).vector2Value);
-            Assert.Throws<Exception>(() => new XdocValue("x").int32Value);
-            Assert.Throws<Exception>(() => new XdocValue(true).stringValue);
-            Assert.Throws<Exception>(() => new XdocValue(1).boolValue);
-            Assert.Equal(1.5, (double)new XdocValue(1.5f));
+            Assert.Equal(3, new BsonValue(3.9).int32Value);
+            Assert.True(double.IsNaN(new BsonValue().doubleValue));
+            Assert.Equal("ab", new BsonValue("ab\0\0").stringValue);
+            Assert.Equal(new Vector2(1, 2), new BsonValue(new Vector3(1, 2, 3)).vector2Value);
+            Assert.Throws<Exception>(() => new BsonValue("x").int32Value);
+            Assert.Throws<Exception>(() => new BsonValue(true).stringValue);
+            Assert.Throws<Exception>(() => new BsonValue(1).boolValue);
+            Assert.Equal(1.5, (double)new BsonValue(1.5f));
         }
 
         [Fact]
-        public void XdocDocumentsReadBackInOrderWithTheirKinds()
+        public void BsonDocumentsReadBackInOrderWithTheirKinds()
         {
-            var doc = new XdocObject();
+            var doc = new BsonObject();
             doc.Add("i", 5);
             doc.Add("l", 5L);
             doc.Add("f", 1.5f);
             doc.Add("d", 2.5);
             doc.Add("s", "text");
-            doc.Add("id", new XdocValue("cell", true));
+            doc.Add("id", new BsonValue("cell", true));
             doc.Add("b", true);
             doc.Add("t", new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc));
             doc.Add("v", new Vector3(1, 2, 3));
             doc.Add("bin", new byte[] { 1, 2 });
-            doc.Add("none", new XdocValue());
-            var array = new XdocArray();
-            array.Add(new XdocObject());
+            doc.Add("none", new BsonValue());
+            var array = new BsonArray();
+            array.Add(new BsonObject());
             doc.Add("a", array);
             var stream = new MemoryStream();
-            var writer = new XdocWriter(stream);
+            var writer = new BsonWriter(stream);
             writer.EncodeDocument(doc);
-            writer.EncodeDocument(new XdocObject());
+            writer.EncodeDocument(new BsonObject());
 
             stream.Position = 0;
-            var reader = new XdocReader(stream);
+            var reader = new BsonReader(stream);
             var read = reader.DecodeDocument();
             foreach (var key in doc.keys)
             {
@@ -59,7 +59,7 @@ namespace Tests
             Assert.Equal("cell", read["id"].stringValue);
             Assert.Equal(new Vector3(1, 2, 3), read["v"].vector3Value);
             Assert.Equal(new DateTime(2026, 1, 2, 3, 4, 5), read["t"].dateTimeValue);
-            Assert.IsType<XdocObject>(read["a"][0]);
+            Assert.IsType<BsonObject>(read["a"][0]);
             Assert.Equal(0, reader.DecodeDocument().count);
         }
 

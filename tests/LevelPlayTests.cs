@@ -51,10 +51,10 @@ namespace Tests
             }
         }
 
-        static List<XdocObject> Docs(byte[] bytes, string objectType = null)
+        static List<BsonObject> Docs(byte[] bytes, string objectType = null)
         {
-            var reader = new XdocReader(new MemoryStream(bytes));
-            var docs = new List<XdocObject>();
+            var reader = new BsonReader(new MemoryStream(bytes));
+            var docs = new List<BsonObject>();
             do
             {
                 docs.Add(reader.DecodeDocument());
@@ -63,19 +63,19 @@ namespace Tests
         }
 
         // A document as text, its keys in order, numbers with two decimals.
-        static string Text(XdocValue value)
+        static string Text(BsonValue value)
         {
             switch (value.valueType)
             {
-                case XdocValue.ValueType.Object:
-                    var doc = (XdocObject)value;
+                case BsonValue.ValueType.Object:
+                    var doc = (BsonObject)value;
                     return "{" + string.Join(", ", doc.keys.OrderBy(k => k).Select(k => k + ": " + Text(doc[k]))) + "}";
-                case XdocValue.ValueType.Vector2:
-                case XdocValue.ValueType.Vector3:
+                case BsonValue.ValueType.Vector2:
+                case BsonValue.ValueType.Vector3:
                     return value.valueType + value.vector3Value.ToString();
-                case XdocValue.ValueType.Float:
+                case BsonValue.ValueType.Float:
                     return value.floatValue.ToString("0.00f", System.Globalization.CultureInfo.InvariantCulture);
-                case XdocValue.ValueType.Boolean:
+                case BsonValue.ValueType.Boolean:
                     return value.boolValue.ToString();
                 default:
                     return value.valueType + " " + value.stringValue;
@@ -110,11 +110,11 @@ namespace Tests
             link.gameObject.AddComponent<T>();
         }
 
-        // Saves the playground with SaveToXDoc as a level file of the build's Resources and plays that level.
+        // Saves the playground with SaveToBson as a level file of the build's Resources and plays that level.
         static byte[] PlayBuiltLevel(string name, LevelPlaygroundScript playground)
         {
             var stream = new MemoryStream();
-            playground.SaveToXDoc(new XdocWriter(stream));
+            playground.SaveToBson(new BsonWriter(stream));
             UnityEngine.Object.DestroyImmediate(playground.gameObject);
             var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Levels", name + ".bytes");
             File.WriteAllBytes(file, stream.ToArray());
@@ -370,7 +370,7 @@ namespace Tests
             Walk(2, 3, 4, 5, 6, 7, 8);
             RunUntil(() => !Cell(1).gameObject.activeSelf, 400);
             Lps.playground.ClearLevel();
-            var loading = Lps.playground.LoadFromXDoc(new XdocReader(new MemoryStream(Resources.Load<TextAsset>("Levels/001").bytes)), false);
+            var loading = Lps.playground.LoadFromBson(new BsonReader(new MemoryStream(Resources.Load<TextAsset>("Levels/001").bytes)), false);
             while (loading.MoveNext())
             {
             }
@@ -462,7 +462,7 @@ namespace Tests
 
             var saved = Docs(PlayBuiltLevel("TestFormat", playground));
             var stream = new MemoryStream();
-            Lps.playground.SaveToXDoc(new XdocWriter(stream));
+            Lps.playground.SaveToBson(new BsonWriter(stream));
             var loaded = Docs(stream.ToArray());
             Assert.Equal(saved.Count, loaded.Count);
             foreach (var doc in saved)

@@ -41,7 +41,7 @@ namespace Tests
                 link.cellB = objects[links[i].b];
             }
             var stream = new MemoryStream();
-            pg.SaveToXDoc(new XdocWriter(stream));
+            pg.SaveToBson(new BsonWriter(stream));
             Object.DestroyImmediate(root);
             File.WriteAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources", "Levels", file + ".bytes"), stream.ToArray());
         }

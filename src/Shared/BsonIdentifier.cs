@@ -1,10 +1,10 @@
 namespace Shared
 {
-    public class XdocIdentifier
+    public class BsonIdentifier
     {
         public string value { get; private set; }
 
-        public XdocIdentifier(string value)
+        public BsonIdentifier(string value)
         {
             this.value = value;
         }

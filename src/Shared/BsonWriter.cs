@@ -6,16 +6,16 @@ namespace Shared
 {
     // Each document is an Int32 body length followed by the body: an object entry list.
     // A value is a ValueType tag byte then its payload; strings and binaries use length -1 for null.
-    public class XdocWriter
+    public class BsonWriter
     {
         readonly BinaryWriter _output;
 
-        public XdocWriter(Stream output)
+        public BsonWriter(Stream output)
         {
             _output = new BinaryWriter(output, Encoding.UTF8, true);
         }
 
-        public void EncodeDocument(XdocObject document)
+        public void EncodeDocument(BsonObject document)
         {
             var body = new MemoryStream();
             using (var writer = new BinaryWriter(body, Encoding.UTF8, true))
@@ -27,13 +27,13 @@ namespace Shared
             _output.Flush();
         }
 
-        static void WriteObjectBody(BinaryWriter writer, XdocObject xdocObject)
+        static void WriteObjectBody(BinaryWriter writer, BsonObject bsonObject)
         {
-            writer.Write(xdocObject.count);
-            foreach (var key in xdocObject.keys)
+            writer.Write(bsonObject.count);
+            foreach (var key in bsonObject.keys)
             {
                 writer.Write(key);
-                WriteValue(writer, xdocObject[key]);
+                WriteValue(writer, bsonObject[key]);
             }
         }
 
@@ -48,26 +48,26 @@ namespace Shared
             writer.Write(bytes);
         }
 
-        static void WriteValue(BinaryWriter writer, XdocValue value)
+        static void WriteValue(BinaryWriter writer, BsonValue value)
         {
             if (value == null)
             {
-                writer.Write((byte)XdocValue.ValueType.None);
+                writer.Write((byte)BsonValue.ValueType.None);
                 return;
             }
             writer.Write((byte)value.valueType);
             switch (value.valueType)
             {
-                case XdocValue.ValueType.Double: writer.Write(value.doubleValue); break;
-                case XdocValue.ValueType.Int32: writer.Write(value.int32Value); break;
-                case XdocValue.ValueType.Int64: writer.Write(value.int64Value); break;
-                case XdocValue.ValueType.Float: writer.Write(value.floatValue); break;
-                case XdocValue.ValueType.Boolean: writer.Write(value.boolValue); break;
-                case XdocValue.ValueType.UtcDateTime: writer.Write(value.dateTimeValue.ToBinary()); break;
-                case XdocValue.ValueType.Binary: WriteBytes(writer, value.binaryValue); break;
-                case XdocValue.ValueType.None: break;
-                case XdocValue.ValueType.String:
-                case XdocValue.ValueType.IdentifierString:
+                case BsonValue.ValueType.Double: writer.Write(value.doubleValue); break;
+                case BsonValue.ValueType.Int32: writer.Write(value.int32Value); break;
+                case BsonValue.ValueType.Int64: writer.Write(value.int64Value); break;
+                case BsonValue.ValueType.Float: writer.Write(value.floatValue); break;
+                case BsonValue.ValueType.Boolean: writer.Write(value.boolValue); break;
+                case BsonValue.ValueType.UtcDateTime: writer.Write(value.dateTimeValue.ToBinary()); break;
+                case BsonValue.ValueType.Binary: WriteBytes(writer, value.binaryValue); break;
+                case BsonValue.ValueType.None: break;
+                case BsonValue.ValueType.String:
+                case BsonValue.ValueType.IdentifierString:
                 {
                     string text;
                     try
@@ -82,14 +82,14 @@ namespace Shared
                     WriteBytes(writer, text == null ? null : Encoding.UTF8.GetBytes(text));
                     break;
                 }
-                case XdocValue.ValueType.Vector2:
+                case BsonValue.ValueType.Vector2:
                 {
                     var v = value.vector2Value;
                     writer.Write(v.x);
                     writer.Write(v.y);
                     break;
                 }
-                case XdocValue.ValueType.Vector3:
+                case BsonValue.ValueType.Vector3:
                 {
                     var v = value.vector3Value;
                     writer.Write(v.x);
@@ -97,7 +97,7 @@ namespace Shared
                     writer.Write(v.z);
                     break;
                 }
-                case XdocValue.ValueType.Vector4:
+                case BsonValue.ValueType.Vector4:
                 {
                     var v = value.vector4Value;
                     writer.Write(v.x);
@@ -106,12 +106,12 @@ namespace Shared
                     writer.Write(v.w);
                     break;
                 }
-                case XdocValue.ValueType.Object:
-                    WriteObjectBody(writer, (XdocObject)value);
+                case BsonValue.ValueType.Object:
+                    WriteObjectBody(writer, (BsonObject)value);
                     break;
-                case XdocValue.ValueType.Array:
+                case BsonValue.ValueType.Array:
                 {
-                    var array = (XdocArray)value;
+                    var array = (BsonArray)value;
                     writer.Write(array.count);
                     foreach (var item in array)
                     {
@@ -120,7 +120,7 @@ namespace Shared
                     break;
                 }
                 default:
-                    throw new InvalidDataException("Unknown Xdoc value type " + value.valueType);
+                    throw new InvalidDataException("Unknown Bson value type " + value.valueType);
             }
         }
     }

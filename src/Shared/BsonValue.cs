@@ -9,10 +9,10 @@ using UnityEngine;
 namespace Shared
 {
 	/// <summary>
-	/// XdocValue is a class describes basic data classes
+	/// BsonValue is a class describes basic data classes
 	/// </summary>
 	[DebuggerDisplay("{debuggerString}")]
-	public class XdocValue
+	public class BsonValue
 	{
 		const String cTypeIsNotDerivedFromEnum = "Type '{0}' is not defived from Enum!";
 
@@ -58,29 +58,29 @@ namespace Shared
 		/// <summary>
 		/// Only containers use this constructor. All payload fields keep their defaults.
 		/// </summary>
-		protected XdocValue(ValueType valueType)
+		protected BsonValue(ValueType valueType)
 		{
 			_mValueType = valueType;
 		}
 
-		public XdocValue()
+		public BsonValue()
 		{
 			_mValueType = ValueType.None;
 		}
 
-		public XdocValue(double v)
+		public BsonValue(double v)
 		{
 			_mValueType = ValueType.Double;
 			_double = v;
 		}
 
-		public XdocValue(string v)
+		public BsonValue(string v)
 		{
 			_mValueType = ValueType.String;
 			_string = v;
 		}
 
-		public XdocValue(string v, bool identifierString)
+		public BsonValue(string v, bool identifierString)
 		{
 			// IdentifierString reads back like String through stringValue. Only valueType tells
 			// the two apart.
@@ -88,56 +88,56 @@ namespace Shared
 			_string = v;
 		}
 
-		public XdocValue(byte[] v)
+		public BsonValue(byte[] v)
 		{
 			_mValueType = ValueType.Binary;
 			_binary = v;
 		}
 
-		public XdocValue(bool v)
+		public BsonValue(bool v)
 		{
 			_mValueType = ValueType.Boolean;
 			_bool = v;
 		}
 
 
-		public XdocValue(DateTime dt)
+		public BsonValue(DateTime dt)
 		{
 			_mValueType = ValueType.UtcDateTime;
 			_dateTime = dt;
 		}
 
-		public XdocValue(Int32 v)
+		public BsonValue(Int32 v)
 		{
 			_mValueType = ValueType.Int32;
 			_int32 = v;
 		}
 
-		public XdocValue(Int64 v)
+		public BsonValue(Int64 v)
 		{
 			_mValueType = ValueType.Int64;
 			_int64 = v;
 		}
 
-		public XdocValue(float v)
+		public BsonValue(float v)
 		{
 			_mValueType = ValueType.Float;
 			_float = v;
 		}
 
-		public XdocValue(Vector2 v)
+		public BsonValue(Vector2 v)
 		{
 			_mValueType = ValueType.Vector2;
 			_vector4 = v;
 		}
 
-		public XdocValue(Vector3 v)
+		public BsonValue(Vector3 v)
 		{
 			_mValueType = ValueType.Vector3;
 			_vector4 = v;
 		}
 
-		public XdocValue(Vector4 v)
+		public BsonValue(Vector4 v)
 		{
 			_mValueType = ValueType.Vector4;
 			_vector4 = v;
@@ -329,13 +329,13 @@ namespace Shared
 		/// the Contains checks likewise do nothing or return false unless a container overrides
 		/// them.
 		/// </summary>
-		public virtual XdocValue this[string key]
+		public virtual BsonValue this[string key]
 		{
 			get { return null; }
 			set { }
 		}
 
-		public virtual XdocValue this[int index]
+		public virtual BsonValue this[int index]
 		{
 			get { return null; }
 			set { }
@@ -343,11 +343,11 @@ namespace Shared
 
 		public virtual void Clear() { }
 
-		public virtual void Add(string key, XdocValue value) { }
+		public virtual void Add(string key, BsonValue value) { }
 
-		public virtual void Add(XdocValue value) { }
+		public virtual void Add(BsonValue value) { }
 
-		public virtual bool Contains(XdocValue v) { return false; }
+		public virtual bool Contains(BsonValue v) { return false; }
 
 		public virtual bool ContainsKey(string key) { return false; }
 
@@ -367,7 +367,7 @@ namespace Shared
 			return (T)(object)this.int32Value;
 		}
 
-		public static XdocValue FromEnum<T>(T enumValue) where T : struct
+		public static BsonValue FromEnum<T>(T enumValue) where T : struct
 		{
 			if (!typeof(Enum).IsAssignableFrom(typeof(T)))
 			{
@@ -377,7 +377,7 @@ namespace Shared
 			// Unboxing to Int32 requires T's underlying type to be Int32, so an enum based on byte
 			// or long throws InvalidCastException here.
 			Int32 tmp = (Int32)(object)enumValue;
-			return (XdocValue)tmp;
+			return (BsonValue)tmp;
 		}
 
 		public override string ToString()
@@ -413,142 +413,142 @@ namespace Shared
 			get { return GetDebuggerString(String.Empty); }
 		}
 
-		public static implicit operator XdocValue(double v)
+		public static implicit operator BsonValue(double v)
 		{
-			return new XdocValue(v);
+			return new BsonValue(v);
 		}
 
-		public static implicit operator XdocValue(string v)
+		public static implicit operator BsonValue(string v)
 		{
-			return new XdocValue(v);
+			return new BsonValue(v);
 		}
 
-		public static implicit operator XdocValue(bool v)
+		public static implicit operator BsonValue(bool v)
 		{
-			return new XdocValue(v);
+			return new BsonValue(v);
 		}
 
-		public static implicit operator XdocValue(Int32 v)
+		public static implicit operator BsonValue(Int32 v)
 		{
-			return new XdocValue(v);
+			return new BsonValue(v);
 		}
 
-		public static implicit operator XdocValue(Int64 v)
+		public static implicit operator BsonValue(Int64 v)
 		{
-			return new XdocValue(v);
+			return new BsonValue(v);
 		}
 
-		public static implicit operator XdocValue(byte[] v)
+		public static implicit operator BsonValue(byte[] v)
 		{
-			return new XdocValue(v);
+			return new BsonValue(v);
 		}
 
-		public static implicit operator XdocValue(DateTime v)
+		public static implicit operator BsonValue(DateTime v)
 		{
-			return new XdocValue(v);
+			return new BsonValue(v);
 		}
 
-		public static implicit operator XdocValue(float v)
+		public static implicit operator BsonValue(float v)
 		{
-			return new XdocValue(v);
+			return new BsonValue(v);
 		}
 
-		public static implicit operator XdocValue(Vector2 v)
+		public static implicit operator BsonValue(Vector2 v)
 		{
-			return new XdocValue(v);
+			return new BsonValue(v);
 		}
 
-		public static implicit operator XdocValue(Vector3 v)
+		public static implicit operator BsonValue(Vector3 v)
 		{
-			return new XdocValue(v);
+			return new BsonValue(v);
 		}
 
-		public static implicit operator XdocValue(Vector4 v)
+		public static implicit operator BsonValue(Vector4 v)
 		{
-			return new XdocValue(v);
+			return new BsonValue(v);
 		}
 
-		public static implicit operator XdocValue(XdocIdentifier v)
+		public static implicit operator BsonValue(BsonIdentifier v)
 		{
 			// A null identifier yields an IdentifierString whose text is null.
 			string str = null;
 			if (v != null) str = v.value;
-			return new XdocValue(str, true);
+			return new BsonValue(str, true);
 		}
 
-		public static implicit operator double(XdocValue v)
+		public static implicit operator double(BsonValue v)
 		{
 			return v.doubleValue;
 		}
 
-		public static implicit operator string(XdocValue v)
+		public static implicit operator string(BsonValue v)
 		{
 			return v.stringValue;
 		}
 
-		public static implicit operator bool(XdocValue v)
+		public static implicit operator bool(BsonValue v)
 		{
 			return v.boolValue;
 		}
 
-		public static implicit operator Int32(XdocValue v)
+		public static implicit operator Int32(BsonValue v)
 		{
 			return v.int32Value;
 		}
 
-		public static implicit operator Int64(XdocValue v)
+		public static implicit operator Int64(BsonValue v)
 		{
 			return v.int64Value;
 		}
 
-		public static implicit operator byte[](XdocValue v)
+		public static implicit operator byte[](BsonValue v)
 		{
 			return v.binaryValue;
 		}
 
-		public static implicit operator DateTime(XdocValue v)
+		public static implicit operator DateTime(BsonValue v)
 		{
 			return v.dateTimeValue;
 		}
 
-		public static implicit operator float(XdocValue v)
+		public static implicit operator float(BsonValue v)
 		{
 			return v.floatValue;
 		}
 
-		public static implicit operator Vector2(XdocValue v)
+		public static implicit operator Vector2(BsonValue v)
 		{
 			return v.vector2Value;
 		}
 
-		public static implicit operator Vector3(XdocValue v)
+		public static implicit operator Vector3(BsonValue v)
 		{
 			return v.vector3Value;
 		}
 
-		public static implicit operator Vector4(XdocValue v)
+		public static implicit operator Vector4(BsonValue v)
 		{
 			return v.vector4Value;
 		}
 
-		public static implicit operator XdocIdentifier(XdocValue v)
+		public static implicit operator BsonIdentifier(BsonValue v)
 		{
-			return new XdocIdentifier(v.stringValue);
+			return new BsonIdentifier(v.stringValue);
 		}
 	}
 
 	[DebuggerDisplay("{debuggerString}")]
-	public class XdocObject : XdocValue, IEnumerable
+	public class BsonObject : BsonValue, IEnumerable
 	{
-		readonly Dictionary<string, XdocValue> _map = new Dictionary<string, XdocValue>();
+		readonly Dictionary<string, BsonValue> _map = new Dictionary<string, BsonValue>();
 
-		public XdocObject()
+		public BsonObject()
 			: base(ValueType.Object)
 		{
 		}
 
 		/// <summary>
-		/// Entries are enumerated as KeyValuePair&lt;string, XdocValue&gt;, not as bare values.
+		/// Entries are enumerated as KeyValuePair&lt;string, BsonValue&gt;, not as bare values.
 		/// </summary>
 		IEnumerator IEnumerable.GetEnumerator()
 		{
@@ -560,7 +560,7 @@ namespace Shared
 			get { return _map.Keys; }
 		}
 
-		public ICollection<XdocValue> values
+		public ICollection<BsonValue> values
 		{
 			get { return _map.Values; }
 		}
@@ -570,7 +570,7 @@ namespace Shared
 			get { return _map.Count; }
 		}
 
-		public override XdocValue this[string key]
+		public override BsonValue this[string key]
 		{
 			// A missing key throws KeyNotFoundException. Use TryGetValue when absence is expected.
 			// Assigning through the indexer replaces an existing entry.
@@ -583,19 +583,19 @@ namespace Shared
 		/// <summary>
 		/// A duplicate key throws ArgumentException, and a null key throws ArgumentNullException.
 		/// </summary>
-		public override void Add(string key, XdocValue value) { _map.Add(key, value); }
+		public override void Add(string key, BsonValue value) { _map.Add(key, value); }
 
 		/// <summary>
-		/// XdocValue does not override Equals, so this matches by reference. A separate instance
+		/// BsonValue does not override Equals, so this matches by reference. A separate instance
 		/// holding the same number is not found.
 		/// </summary>
-		public override bool Contains(XdocValue v) { return _map.ContainsValue(v); }
+		public override bool Contains(BsonValue v) { return _map.ContainsValue(v); }
 
 		public override bool ContainsKey(string key) { return _map.ContainsKey(key); }
 
 		public bool Remove(string key) { return _map.Remove(key); }
 
-		public bool TryGetValue(string key, out XdocValue value)
+		public bool TryGetValue(string key, out BsonValue value)
 		{
 			return _map.TryGetValue(key, out value);
 		}
@@ -625,16 +625,16 @@ namespace Shared
 	}
 
 	[DebuggerDisplay("{debuggerString}")]
-	public class XdocArray : XdocValue, IEnumerable<XdocValue>
+	public class BsonArray : BsonValue, IEnumerable<BsonValue>
 	{
-		readonly List<XdocValue> _mList = new List<XdocValue>();
+		readonly List<BsonValue> _mList = new List<BsonValue>();
 
-		public XdocArray()
+		public BsonArray()
 			: base(ValueType.Array)
 		{
 		}
 
-		IEnumerator<XdocValue> IEnumerable<XdocValue>.GetEnumerator()
+		IEnumerator<BsonValue> IEnumerable<BsonValue>.GetEnumerator()
 		{
 			return _mList.GetEnumerator();
 		}
@@ -644,7 +644,7 @@ namespace Shared
 			return _mList.GetEnumerator();
 		}
 
-		public override XdocValue this[int index]
+		public override BsonValue this[int index]
 		{
 			get { return _mList[index]; }
 			set { _mList[index] = value; }
@@ -655,19 +655,19 @@ namespace Shared
 			get { return _mList.Count; }
 		}
 
-		public override void Add(XdocValue v) { _mList.Add(v); }
+		public override void Add(BsonValue v) { _mList.Add(v); }
 
-		public int IndexOf(XdocValue item)
+		public int IndexOf(BsonValue item)
 		{
 			return _mList.IndexOf(item);
 		}
 
-		public void Insert(int index, XdocValue item)
+		public void Insert(int index, BsonValue item)
 		{
 			_mList.Insert(index, item);
 		}
 
-		public bool Remove(XdocValue v) { return _mList.Remove(v); }
+		public bool Remove(BsonValue v) { return _mList.Remove(v); }
 
 		public void RemoveAt(int index)
 		{
@@ -677,10 +677,10 @@ namespace Shared
 		public override void Clear() { _mList.Clear(); }
 
 		/// <summary>
-		/// Matching is by reference, as for IndexOf and Remove, because XdocValue does not override
+		/// Matching is by reference, as for IndexOf and Remove, because BsonValue does not override
 		/// Equals.
 		/// </summary>
-		public override bool Contains(XdocValue v) { return _mList.Contains(v); }
+		public override bool Contains(BsonValue v) { return _mList.Contains(v); }
 
 
 		internal override string GetDebuggerString(string lineIndentString)

@@ -3,7 +3,7 @@ using Shared;
 /// <summary>
 /// This adds a hook that receives the level playground after loading.
 /// </summary>
-public interface IXdocGameObjectSerializable : IXdocSerializable
+public interface IBsonGameObjectSerializable : IBsonSerializable
 {
 	void InitAfterLoad(LevelPlaygroundScript levelPlayground);
 }

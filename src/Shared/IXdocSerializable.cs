@@ -1,9 +1,0 @@
-namespace Shared
-{
-    public interface IXdocSerializable
-    {
-        void SaveToXdoc(XdocObject xdocObject);
-
-        void LoadFromXdoc(XdocObject xdocObject);
-    }
-}
