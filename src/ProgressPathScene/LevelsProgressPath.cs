@@ -248,8 +248,8 @@ namespace ProgressPathScene
             {
                 // If the stars already checked did not cover this section, it is newly unlocked:
                 // e.g. required 30, checked 25 means announce.
-                var boolNewSystemUnlocked = _lastUnlockedSection.progressPathDataSection.starsRequired <= checkStarsCount;
-                if (!boolNewSystemUnlocked)
+                var unlockAlreadyChecked = _lastUnlockedSection.progressPathDataSection.starsRequired <= checkStarsCount;
+                if (!unlockAlreadyChecked)
                 {
                     _newSystemUnlocked = true;
                     _lastUnlockedSection.isLocked = true;
@@ -316,7 +316,7 @@ namespace ProgressPathScene
 
         System.Collections.IEnumerator SelectAndFocusDelayed(LevelItem levelSelected)
         {
-            yield return new WaitForSeconds(cDialogRaiseRadiusTolerance);
+            yield return new WaitForSeconds(0.3F);
             SelectAndFocusLevel(levelSelected, true, false);
         }
 
@@ -338,12 +338,12 @@ namespace ProgressPathScene
             {
                 for (; index < _levelItems.Count; index++)
                 {
-                    var itmx = _levelItems[index];
-                    if (itmx.canPlay)
+                    var candidate = _levelItems[index];
+                    if (candidate.canPlay)
                     {
-                        if (itmx.playerProgressLevelInfo == null || itmx.playerProgressLevelInfo.playedCountSuccess == 0)
+                        if (candidate.playerProgressLevelInfo == null || candidate.playerProgressLevelInfo.playedCountSuccess == 0)
                         {
-                            return itmx;
+                            return candidate;
                         }
                     }
                 }
@@ -360,18 +360,18 @@ namespace ProgressPathScene
             LevelItem result = null;
             for (var index = _levelItems.Count - 1; index >= 0; index--)
             {
-                var itmx = _levelItems[index];
-                if (itmx.canPlay)
+                var candidate = _levelItems[index];
+                if (candidate.canPlay)
                 {
-                    if (itmx.playerProgressLevelInfo == null || itmx.playerProgressLevelInfo.starsCount == 0)
+                    if (candidate.playerProgressLevelInfo == null || candidate.playerProgressLevelInfo.starsCount == 0)
                     {
-                        result = itmx;
+                        result = candidate;
                     }
-                    if (itmx.playerProgressLevelInfo != null && itmx.playerProgressLevelInfo.starsCount > 0)
+                    if (candidate.playerProgressLevelInfo != null && candidate.playerProgressLevelInfo.starsCount > 0)
                     {
                         if(result == null)
                         {
-                            result = itmx;
+                            result = candidate;
                         }
                         break;
                     }
@@ -415,7 +415,7 @@ namespace ProgressPathScene
             }
             // Inverse of UpdateScrollPosition; clamped so levels near either end do not
             // overscroll.
-            var vertScrollNormalizedValue = positionY / this.scrollHeight;
+            var vertScrollNormalizedValue = positionY / scrollHeight;
             if (immediately)
             {
                 scrollView.verticalNormalizedPosition = Mathf.Clamp01(vertScrollNormalizedValue);
@@ -428,7 +428,7 @@ namespace ProgressPathScene
 
         System.Collections.IEnumerator ScrollViewToNormalizedPos(float vertScrollNormalizedValue)
         {
-            const float cMoveTime = cDialogRaiseRadiusTolerance;
+            const float cMoveTime = 0.3F;
             iTween.ValueTo(gameObject, iTween.Hash("from", scrollView.verticalNormalizedPosition, "to", vertScrollNormalizedValue, "time", cMoveTime, "onupdatetarget", gameObject, "onupdate", "TweenOnUpdateCallBack", "easetype", iTween.EaseType.easeInOutCubic));
             yield return new WaitForSeconds(cMoveTime);
         }
@@ -448,7 +448,7 @@ namespace ProgressPathScene
         public void OnPointerClick(Vector2 worldPosition)
         {
             // Takes the first level within 0.65 world units of the tap.
-            var levelMouseOver = _levelItemsAll.FirstOrDefault(li => Math.Abs((((Vector2)li.transform.position) - worldPosition).magnitude) < 0.65F);
+            var levelMouseOver = _levelItemsAll.FirstOrDefault(li => Math.Abs((((Vector2)li.transform.position) - worldPosition).magnitude) < LevelItem.cLevelPointRadius);
             if (levelMouseOver != null)
             {
                 // First tap on another playable level moves the marker there; a tap on the
