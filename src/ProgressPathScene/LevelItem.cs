@@ -78,12 +78,12 @@ namespace ProgressPathScene
             // The object is renamed by padded number and, for bonus levels, the type; for example
             // level 7 becomes "LevelItem_007". Renaming only on change avoids needless scene
             // edits.
-            var strPath = "LevelItem_" + levelNumber.ToString("000");
+            var goName = "LevelItem_" + levelNumber.ToString("000");
             if (!string.IsNullOrEmpty(bonusName))
             {
-                strPath += "_" + levelBonusType;
+                goName += "_" + levelBonusType;
             }
-            if (transform.name != strPath) { transform.name = strPath; }
+            if (transform.name != goName) { transform.name = goName; }
 
             // Children are searched again here rather than cached, since Awake may not have run in
             // edit mode.

@@ -61,15 +61,14 @@ namespace ProgressPathScene
                 new Vector3(-distance_2, -width_2, 0),
                 new Vector3(-distance_2, width_2, 0)
             };
-            float def = cLinkThickness;
             // U repeats once per thickness along the length; for example a 2-unit link with 0.1
             // thickness gives U up to 20.
-            float vdef = distance / def;
+            float uRepeat = distance / cLinkThickness;
             m.uv = new Vector2[] {
                 new Vector2(0,1),
                 new Vector2(0,0),
-                new Vector2(vdef,0),
-                new Vector2(vdef,1)
+                new Vector2(uRepeat,0),
+                new Vector2(uRepeat,1)
             };
             // Two triangles over the four corners make the quad.
             m.triangles = new int[] { 0, 2, 3, 0, 1, 2 };

@@ -82,10 +82,10 @@ namespace ProgressPathScene
             {
                 sectionGateStars.SetLockStatus(locked);
             }
-            var sectionInfoLock = _sectionGateLock ?? (_sectionGateLock = transform.GetComponentInChildren<SectionGateLock>());
-            if (sectionInfoLock != null)
+            var sectionGateLock = _sectionGateLock ?? (_sectionGateLock = transform.GetComponentInChildren<SectionGateLock>());
+            if (sectionGateLock != null)
             {
-                sectionInfoLock.SetLockStatus(locked);
+                sectionGateLock.SetLockStatus(locked);
             }
         }
     }

@@ -82,7 +82,7 @@ namespace ProgressPathScene
 
         public void AssignSectionGate(SectionGate aSectionGate)
         {
-            this.sectionGate = aSectionGate;
+            sectionGate = aSectionGate;
         }
 
         public IEnumerable<LevelItem> EnumLevels()
@@ -92,7 +92,7 @@ namespace ProgressPathScene
 
         public void InitVisibility()
         {
-            var locked = this.isLocked;
+            var locked = isLocked;
             foreach (var levelItem in _levels)
             {
                 levelItem.SetLockStatus(locked);
