@@ -41,7 +41,7 @@ namespace Calnerex.PlayMaker.Actions
 
 
 			TutorialCanvas tutorialCanvas = TutorialHelper.GetTutorialCanvasScript ();
-			tutorialCanvas.ShowBillboard (GlobalManager.Localization.GetTextIfPrefixed (title), GlobalManager.Localization.GetTextIfPrefixed (message), this.contextCell, this.contextImage, showImmediately.Value, false);
+			tutorialCanvas.ShowBillboard (GlobalManager.Localization.GetTextIfPrefixed (title), GlobalManager.Localization.GetTextIfPrefixed (message), contextCell, contextImage, showImmediately.Value, false);
 		}
 
 		public override void OnExit ()

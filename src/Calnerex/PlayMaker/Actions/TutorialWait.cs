@@ -47,7 +47,7 @@ namespace Calnerex.PlayMaker.Actions
         {
             if (time.Value <= 0f)
             {
-                base.Fsm.Event(FsmEvent.Finished);
+                Fsm.Event(FsmEvent.Finished);
                 Finish();
             }
             else
@@ -86,7 +86,7 @@ namespace Calnerex.PlayMaker.Actions
             {
                 if (periodFinished)
                 {
-                    base.Fsm.Event(FsmEvent.Finished);
+                    Fsm.Event(FsmEvent.Finished);
                     Finish();
                 }
             }
