@@ -65,7 +65,7 @@ namespace Assets.Scripts.PlayStats
             LevelPlayScript levelPlayScript = Common.SingletonMonoBehaviour<LevelPlayScript>.instance;
 
             levelPlayScript.NotificationText(GlobalManager.Localization.GetText("NotiGreatAccuracy"), 0.4f, 100);
-            levelPlayScript.ActionAddScore((int)cRewardScoreAmount);
+            levelPlayScript.ActionAddScore(cRewardScoreAmount);
             levelPlayScript.playStats.ActionsCounterIncrement("GreatAccuracy");
         }
 

@@ -25,18 +25,18 @@ namespace Assets.Scripts.WorkScenes
         protected void Start()
         {
 
-            var vl = transform.GetComponentInChildren<VerticalLayoutGroup>();
+            var verticalLayoutGroup = transform.GetComponentInChildren<VerticalLayoutGroup>();
             // Buttons are sorted by object name, so the list order does not follow the inspector
             // array.
             foreach (var effect in effects.OrderBy(e => e.transform.name))
             {
                 var layer = new GameObject();
                 layer.transform.name = effect.transform.name;
-                var le = layer.AddComponent<LayoutElement>();
-                le.minHeight = 40;
-                le.preferredHeight = 40;
+                var layoutElement = layer.AddComponent<LayoutElement>();
+                layoutElement.minHeight = 40;
+                layoutElement.preferredHeight = 40;
                 // SetParent with false keeps local values, so the layout group sizes the row.
-                layer.transform.SetParent(vl.transform, false);
+                layer.transform.SetParent(verticalLayoutGroup.transform, false);
                 var image = layer.AddComponent<Image>();
                 image.color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 
