@@ -94,7 +94,7 @@ public class SpriteSheet : EffectPrefab
 		UpdateFrameTile();
 		if (_sizeChangeUsed)
 		{
-			base.transform.localScale += Time.deltaTime * _sizeStep;
+			transform.localScale += Time.deltaTime * _sizeStep;
 		}
 		if (_rotationChangeUsed)
 		{
@@ -105,7 +105,7 @@ public class SpriteSheet : EffectPrefab
 
 	private void InitFrameTileSizes()
 	{
-		_frameTileSize = new Vector2(1f / (float)uvAnimationTileX, 1f / (float)uvAnimationTileY);
+		_frameTileSize = new Vector2(1f / uvAnimationTileX, 1f / uvAnimationTileY);
 		_meshRender.material.SetTextureScale("_MainTex", _frameTileSize);
 	}
 
@@ -113,8 +113,8 @@ public class SpriteSheet : EffectPrefab
 	{
 		// Frame index since the cycle started: 0.5 s at 24 fps gives frame 12. An unchanged index
 		// returns early, so the offset is written once per frame.
-		int num = Mathf.FloorToInt((Time.time - _startTime) * (float)framesPerSecond);
-		if (_lastFrameTileIndex == num)
+		int frameTileIndex = Mathf.FloorToInt((Time.time - _startTime) * framesPerSecond);
+		if (_lastFrameTileIndex == frameTileIndex)
 		{
 			return;
 		}
@@ -124,14 +124,14 @@ public class SpriteSheet : EffectPrefab
 		}
 		// A one-shot ends once the index passes spriteCount. A looping sheet restarts at frame 0,
 		// resets the scale and, unless it spins continuously, the start rotation.
-		if (num <= spriteCount || !isOneShot)
+		if (frameTileIndex <= spriteCount || !isOneShot)
 		{
 			if (!_effectEnd)
 			{
-				if (num >= spriteCount && !isOneShot)
+				if (frameTileIndex >= spriteCount && !isOneShot)
 				{
 					_startTime = Time.time;
-					num = 0;
+					frameTileIndex = 0;
 					_startTransform.localScale = sizeStart;
 					if (!_rotationContinuousUsed)
 					{
@@ -146,13 +146,13 @@ public class SpriteSheet : EffectPrefab
 						UpdateRotation();
 					}
 				}
-				int num2 = num % uvAnimationTileX;
-				int num3 = num / uvAnimationTileX % uvAnimationTileY;
+				int tileColumn = frameTileIndex % uvAnimationTileX;
+				int tileRow = frameTileIndex / uvAnimationTileX % uvAnimationTileY;
 				// Rows count down from the top of the texture, so row 0 has offset y = 1 -
 				// tileHeight. In a 4x4 grid, frame 5 is column 1, row 1, at offset (0.25, 0.5).
-				Vector2 value = new Vector2((float)num2 * _frameTileSize.x, 1f - _frameTileSize.y - (float)num3 * _frameTileSize.y);
-				_meshRender.material.SetTextureOffset("_MainTex", value);
-				_lastFrameTileIndex = num;
+				Vector2 tileOffset = new Vector2(tileColumn * _frameTileSize.x, 1f - _frameTileSize.y - tileRow * _frameTileSize.y);
+				_meshRender.material.SetTextureOffset("_MainTex", tileOffset);
+				_lastFrameTileIndex = frameTileIndex;
 				return;
 			}
 		}
@@ -164,13 +164,13 @@ public class SpriteSheet : EffectPrefab
 	private void UpdateRotation()
 	{
 		// Only Z is driven. X and Y come from _startTransform, which is this same transform.
-		base.transform.localEulerAngles = new Vector3(_startTransform.eulerAngles.x, _startTransform.eulerAngles.y, _currentRotation);
+		transform.localEulerAngles = new Vector3(_startTransform.eulerAngles.x, _startTransform.eulerAngles.y, _currentRotation);
 	}
 
 	private void CreateParticle()
 	{
-		MeshFilter meshFilter = base.gameObject.AddComponent<MeshFilter>();
-		_meshRender = base.gameObject.AddComponent<MeshRenderer>();
+		MeshFilter meshFilter = gameObject.AddComponent<MeshFilter>();
+		_meshRender = gameObject.AddComponent<MeshRenderer>();
 		if (customMesh != null)
 		{
 			meshFilter.mesh = customMesh;
@@ -214,14 +214,14 @@ public class SpriteSheet : EffectPrefab
 	{
 		_startTime = Time.time;
 		_lifeStart = Time.time;
-		_startTransform = base.transform;
+		_startTransform = transform;
 		// Length of one cycle in seconds: 16 sprites at 8 fps is 2 s. Size and rotation steps are
 		// per-second rates that reach the end values after one cycle.
-		float num = (float)spriteCount / (float)framesPerSecond;
+		float cycleDuration = (float)spriteCount / (float)framesPerSecond;
 		_sizeChangeUsed = Math.Abs((sizeStart - sizeEnd).magnitude) > float.Epsilon;
 		if (_sizeChangeUsed)
 		{
-			_sizeStep = new Vector3((sizeEnd.x - sizeStart.x) / num, (sizeEnd.y - sizeStart.y) / num, (sizeEnd.z - sizeStart.z) / num);
+			_sizeStep = new Vector3((sizeEnd.x - sizeStart.x) / cycleDuration, (sizeEnd.y - sizeStart.y) / cycleDuration, (sizeEnd.z - sizeStart.z) / cycleDuration);
 		}
 		else
 		{
@@ -255,7 +255,7 @@ public class SpriteSheet : EffectPrefab
 		// that change is spread over one cycle, added to any continuous spin.
 		if (!randomRotation || (randomRotation && Math.Abs(rotationEnd) > float.Epsilon))
 		{
-			_rotationStep += (rotationEnd - rotationStart) / num;
+			_rotationStep += (rotationEnd - rotationStart) / cycleDuration;
 		}
 		// Rates of 0.01 degrees per second or less count as no rotation.
 		_rotationChangeUsed = Mathf.Abs(_rotationStep) > 0.01f;

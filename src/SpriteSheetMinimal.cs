@@ -78,7 +78,7 @@ public class SpriteSheetMinimal : EffectPrefab
 		{
 			// Adds a random whole-degree turn from 0 to 359 to the current Z rotation, on both
 			// enable and spawn, so the turns accumulate.
-			base.transform.Rotate(0f, 0f, UnityEngine.Random.Range(0, 360));
+			transform.Rotate(0f, 0f, UnityEngine.Random.Range(0, 360));
 		}
 	}
 
@@ -96,30 +96,30 @@ public class SpriteSheetMinimal : EffectPrefab
 
 	private void UpdateFrameTileSizesDesign()
 	{
-		MeshRenderer component = GetComponent<MeshRenderer>();
-		if (component != null)
+		MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
+		if (meshRenderer != null)
 		{
-			Vector2 vector = new Vector2(1f / (float)uvAnimationTileX, 1f / (float)uvAnimationTileY);
-			if (component.sharedMaterial != null)
+			Vector2 tileSize = new Vector2(1f / uvAnimationTileX, 1f / uvAnimationTileY);
+			if (meshRenderer.sharedMaterial != null)
 			{
-				component.sharedMaterial.SetTextureScale("_MainTex", vector);
+				meshRenderer.sharedMaterial.SetTextureScale("_MainTex", tileSize);
 				// The preview shows frame min(spriteCount, 6). It writes to sharedMaterial, so
 				// every object using that material shows the same tile.
 				int frameIndex = Math.Min(spriteCount, 6);
-				int num = frameIndex % uvAnimationTileX;
-				int num2 = frameIndex / uvAnimationTileX % uvAnimationTileY;
-				Vector2 value = new Vector2((float)num * vector.x, 1f - vector.y - (float)num2 * vector.y);
-				component.sharedMaterial.SetTextureOffset("_MainTex", value);
+				int tileColumn = frameIndex % uvAnimationTileX;
+				int tileRow = frameIndex / uvAnimationTileX % uvAnimationTileY;
+				Vector2 tileOffset = new Vector2(tileColumn * tileSize.x, 1f - tileSize.y - tileRow * tileSize.y);
+				meshRenderer.sharedMaterial.SetTextureOffset("_MainTex", tileOffset);
 			}
 		}
 	}
 
 	private void InitFrameTileSizes()
 	{
-		_frameTileSize = new Vector2(1f / (float)uvAnimationTileX, 1f / (float)uvAnimationTileY);
+		_frameTileSize = new Vector2(1f / uvAnimationTileX, 1f / uvAnimationTileY);
 		_meshRender.material.SetTextureScale("_MainTex", _frameTileSize);
 		// Cycle length in seconds: 20 sprites at 10 fps gives 2 s.
-		_frameTimeCycle = 1f / (float)framesPerSecond * (float)spriteCount;
+		_frameTimeCycle = 1f / framesPerSecond * spriteCount;
 	}
 
 	private void UpdateFrameTile(bool firstFrame)
@@ -134,16 +134,16 @@ public class SpriteSheetMinimal : EffectPrefab
 			{
 				_frameTime += Time.deltaTime;
 			}
-			float frameTime = _frameTime;
+			float frameTimeBeforeWrap = _frameTime;
 			// Time wraps inside one cycle. For a one-shot, the wrap means the last frame has been
 			// passed, so the effect ends.
 			_frameTime = Mathf.Repeat(_frameTime, _frameTimeCycle);
-			if (isOneShot && _frameTime < frameTime)
+			if (isOneShot && _frameTime < frameTimeBeforeWrap)
 			{
 				_effectEnd = true;
 			}
 		}
-		int frameTileIndex = Mathf.FloorToInt(_frameTime * (float)framesPerSecond);
+		int frameTileIndex = Mathf.FloorToInt(_frameTime * framesPerSecond);
 		if (_lastFrameTileIndex != frameTileIndex)
 		{
 			// Life is only checked when the tile index changes.
@@ -157,10 +157,10 @@ public class SpriteSheetMinimal : EffectPrefab
 				EffectStop();
 				return;
 			}
-			int num = frameTileIndex % uvAnimationTileX;
-			int num2 = frameTileIndex / uvAnimationTileX % uvAnimationTileY;
-			Vector2 value = new Vector2((float)num * _frameTileSize.x, 1f - _frameTileSize.y - (float)num2 * _frameTileSize.y);
-			_meshRender.material.SetTextureOffset("_MainTex", value);
+			int tileColumn = frameTileIndex % uvAnimationTileX;
+			int tileRow = frameTileIndex / uvAnimationTileX % uvAnimationTileY;
+			Vector2 tileOffset = new Vector2(tileColumn * _frameTileSize.x, 1f - _frameTileSize.y - tileRow * _frameTileSize.y);
+			_meshRender.material.SetTextureOffset("_MainTex", tileOffset);
 			_lastFrameTileIndex = frameTileIndex;
 			if (firstFrame)
 			{
@@ -172,15 +172,15 @@ public class SpriteSheetMinimal : EffectPrefab
 
 	private void CreateParticle()
 	{
-		MeshFilter meshFilter = base.gameObject.GetComponent<MeshFilter>();
+		MeshFilter meshFilter = gameObject.GetComponent<MeshFilter>();
 		if (meshFilter == null)
 		{
-			meshFilter = base.gameObject.AddComponent<MeshFilter>();
+			meshFilter = gameObject.AddComponent<MeshFilter>();
 		}
-		_meshRender = base.gameObject.GetComponent<MeshRenderer>();
+		_meshRender = gameObject.GetComponent<MeshRenderer>();
 		if (_meshRender == null)
 		{
-			_meshRender = base.gameObject.AddComponent<MeshRenderer>();
+			_meshRender = gameObject.AddComponent<MeshRenderer>();
 		}
 		// A mesh is built only when the filter has none. An existing mesh is kept.
 		if (meshFilter.sharedMesh == null)
