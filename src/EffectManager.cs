@@ -23,7 +23,7 @@ public class EffectManager : ScriptableObject
     {
         if (prefab != null)
         {
-            var goEffect = (GameObject)Instantiate(prefab.gameObject, new Vector3(0, 0, -1.5f), Quaternion.identity);
+            var goEffect = Instantiate(prefab.gameObject, new Vector3(0, 0, -1.5f), Quaternion.identity);
             Destroy(goEffect);
         }
     }

@@ -65,14 +65,14 @@ public class EffectTrigger : MonoBehaviour
 
 	protected virtual Vector3 GetPlayPosition()
 	{
-		return base.transform.position;
+		return transform.position;
 	}
 
 	public void PlayEffect()
 	{
 		// While a looping instance is running, further calls do nothing. One-shot effects are
 		// never stored, so they can be started again.
-		if (!(_effectInstance != null))
+		if (_effectInstance == null)
 		{
 			if (effect != null)
 			{
@@ -83,7 +83,7 @@ public class EffectTrigger : MonoBehaviour
 				}
 				if (createAsChildObject)
 				{
-					effectPrefab.transform.SetParent(base.transform, worldPositionStays: true);
+					effectPrefab.transform.SetParent(transform, worldPositionStays: true);
 				}
 				AfterPlayEffect(effectPrefab);
 			}
