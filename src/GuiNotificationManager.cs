@@ -27,8 +27,8 @@ public class GuiNotificationManager : SingletonMonoBehaviour<GuiNotificationMana
                 _notificationTextScript.EndImmediately();
             }
     
-            var notificationTextValues = Instantiate(InstancesLevelPlay.levelSkin.notificationText);
-            _notificationTextScript = notificationTextValues.GetComponent<GuiNotificationTextScript>();
+            var notificationTextObject = Instantiate(InstancesLevelPlay.levelSkin.notificationText);
+            _notificationTextScript = notificationTextObject.GetComponent<GuiNotificationTextScript>();
             _notificationTextScript.Init(notificationText, NotificationTextScriptEnd, showTextTime, priority);
             _notificationTextScript.transform.SetParent(transform);
         }
@@ -71,11 +71,11 @@ public class GuiNotificationManager : SingletonMonoBehaviour<GuiNotificationMana
             }
         }
         
-        var guiNotificationModValues = Instantiate(InstancesLevelPlay.levelSkin.notificationControlMod);
-        guiNotificationModValues.transform.SetParent(transform);
-        guiNotificationModValues.transform.localPosition = Vector3.zero;
+        var guiNotificationModObject = Instantiate(InstancesLevelPlay.levelSkin.notificationControlMod);
+        guiNotificationModObject.transform.SetParent(transform);
+        guiNotificationModObject.transform.localPosition = Vector3.zero;
 
-        var guiNotificationModScript = guiNotificationModValues.GetComponent<GuiNotificationModScript>();
+        var guiNotificationModScript = guiNotificationModObject.GetComponent<GuiNotificationModScript>();
         guiNotificationModScript.Init(modifier);
         _activeModifiers.Add(guiNotificationModScript);
 

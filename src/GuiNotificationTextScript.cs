@@ -47,11 +47,11 @@ public class GuiNotificationTextScript : MonoBehaviour {
         }
 
         // Update Position
-        var screenPoint = Camera.main.ScreenPointToRay(new Vector3(Camera.main.pixelWidth * 0.5f,
+        var topCenterRay = Camera.main.ScreenPointToRay(new Vector3(Camera.main.pixelWidth * 0.5f,
             Camera.main.pixelHeight, 0));
         // Keeps the banner cTopPosition below the top edge of the camera view each frame, so it
         // follows camera moves.
-        transform.position = new Vector3(transform.position.x, screenPoint.origin.y - cTopPosition, -1);
+        transform.position = new Vector3(transform.position.x, topCenterRay.origin.y - cTopPosition, -1);
          
         if (_phase == GuiTextNotificationPhases.Destroy) {
             Recycle();
@@ -74,13 +74,13 @@ public class GuiNotificationTextScript : MonoBehaviour {
                 var scale = Mathf.Lerp(1.0f, cScaleFadeOut, t);
                 transform.localScale = new Vector3(scale, scale, 1f);
 
-                var aValue = Mathf.Lerp(1f, 0f, t);
+                var alpha = Mathf.Lerp(1f, 0f, t);
 
-                _textMesh.color = new Color(_textMesh.color.r, _textMesh.color.g, _textMesh.color.b, aValue);
+                _textMesh.color = new Color(_textMesh.color.r, _textMesh.color.g, _textMesh.color.b, alpha);
                 _textMeshEffectRed.color = new Color(_textMeshEffectRed.color.r, _textMeshEffectRed.color.g,
-                    _textMeshEffectRed.color.b, aValue);
+                    _textMeshEffectRed.color.b, alpha);
                 _textMeshEffectBlue.color = new Color(_textMeshEffectBlue.color.r, _textMeshEffectBlue.color.g,
-                    _textMeshEffectBlue.color.b, aValue);
+                    _textMeshEffectBlue.color.b, alpha);
             }
         }        
     }

@@ -14,7 +14,7 @@ public class GuiRootScript : MonoBehaviour {
     }
 
     private void UpdatePosition() {
-        var topLeft = Camera.main.ScreenPointToRay(new Vector3(Camera.main.pixelWidth, Camera.main.pixelHeight, 0));
-        transform.position = new Vector3(0, topLeft.origin.y, -5);
+        var topRightRay = Camera.main.ScreenPointToRay(new Vector3(Camera.main.pixelWidth, Camera.main.pixelHeight, 0));
+        transform.position = new Vector3(0, topRightRay.origin.y, -5);
     }
 }
