@@ -22,8 +22,7 @@ public class LocalizationText : MonoBehaviour {
         text.supportRichText = true;
       }
       // Case is forced after the markup formatting. Prefix and suffix are added without styling.
-      var value = prefix + TextStyleTypeUtils.ForceTextStyle(locText, textStyle) + suffix;
-      text.text = value;
+      text.text = prefix + TextStyleTypeUtils.ForceTextStyle(locText, textStyle) + suffix;
     }
   }
 }

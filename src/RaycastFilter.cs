@@ -16,8 +16,7 @@ public class RaycastFilter : MonoBehaviour, ICanvasRaycastFilter
                 {
                     var thisRectTr = (RectTransform) transform;
                     var localPos = (Vector2) thisRectTr.worldToLocalMatrix.MultiplyPoint(sp);
-                    var result = thisRectTr.rect.Contains(localPos);
-                    return result;
+                    return thisRectTr.rect.Contains(localPos);
                 }
             case RaycastFilterMode.OnlyChildrenReceive:
                 {

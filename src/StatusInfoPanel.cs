@@ -200,10 +200,10 @@ public class StatusInfoPanel : Common.SingletonMonoBehaviour<StatusInfoPanel> {
             return;
         }
 
-        LevelPlaygroundScript level = Common.SingletonMonoBehaviour<LevelPlayScript>.instance.playground;
-        InitStarPos(star1, level.scoreLimitStar1);
-        InitStarPos(star2, level.scoreLimitStar2);
-        InitStarPos(star3, level.scoreLimitStar3);
+        LevelPlaygroundScript playground = Common.SingletonMonoBehaviour<LevelPlayScript>.instance.playground;
+        InitStarPos(star1, playground.scoreLimitStar1);
+        InitStarPos(star2, playground.scoreLimitStar2);
+        InitStarPos(star3, playground.scoreLimitStar3);
     }
 
     private void InitStarPos(StatusInfoStar star, int scoreLimit) {

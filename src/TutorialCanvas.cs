@@ -29,7 +29,7 @@ public class TutorialCanvas : MonoBehaviour
         canvas.worldCamera = GlobalManager.GetUiCamera();
         
         // default no visible panels
-        HideAllPanels();
+        HideBillboardPanel();
 
         gameObject.SetActive(true);
     }
@@ -47,7 +47,7 @@ public class TutorialCanvas : MonoBehaviour
     /// Only the billboard panel is hidden here; the end panel and skip button keep their scene
     /// state.
     /// </summary>
-    private void HideAllPanels()
+    private void HideBillboardPanel()
     {
         tutorialBillboardPanel.gameObject.SetActive(false);
     }
