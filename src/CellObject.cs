@@ -30,7 +30,7 @@ public class CellObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectR
 		{
 			if (_tr == null)
 			{
-				_tr = base.transform;
+				_tr = transform;
 			}
 			return _tr;
 		}
@@ -52,7 +52,7 @@ public class CellObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectR
 		{
 			_objectIndexNumber = value;
 			// The object name follows the index: index 7 gives "Cell_007".
-			base.name = objectTypeName + "_" + objectIndexNumber.ToString("000");
+			name = objectTypeName + "_" + objectIndexNumber.ToString("000");
 		}
 	}
 
@@ -79,7 +79,7 @@ public class CellObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectR
 		for (int i = 0; i < _links.Count; i++)
 		{
 			LinkObject linkObject = _links[i];
-			linkObject.gameObject.SetActive(value: true);
+			linkObject.gameObject.SetActive(true);
 			activeLinksList.Add(linkObject);
 		}
 	}
@@ -104,30 +104,30 @@ public class CellObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectR
 	{
 		linkVector = Vector2.zero;
 		accuracy = 0f;
-		float num = 500f;
-		LinkObject linkObject = null;
+		float bestAngle = 500f;
+		LinkObject bestLink = null;
 		for (int i = 0; i < _links.Count; i++)
 		{
-			LinkObject linkObject2 = _links[i];
+			LinkObject link = _links[i];
 			// The other end of the link, whichever side this cell is on.
-			CellObject cellObject = ((!(linkObject2.cellA == this)) ? linkObject2.cellA : linkObject2.cellB);
-			Vector2 vector = cellObject.transform.position - base.transform.position;
-			float num2 = Vector2.Angle(vector, gestureVector);
-			float num3 = Mathf.Abs(num2);
-			if (num3 < 25f && num > num2)
+			CellObject otherCell = ((link.cellA == this) ? link.cellB : link.cellA);
+			Vector2 toOtherCell = otherCell.transform.position - transform.position;
+			float angle = Vector2.Angle(toOtherCell, gestureVector);
+			float absAngle = Mathf.Abs(angle);
+			if (absAngle < 25f && bestAngle > angle)
 			{
-				linkObject = linkObject2;
-				num = num2;
-				linkVector = vector;
-				accuracy = 1f - 0.04f * num3;
+				bestLink = link;
+				bestAngle = angle;
+				linkVector = toOtherCell;
+				accuracy = 1f - 0.04f * absAngle;
 			}
 		}
 		// A link missing either cell is never returned.
-		if (linkObject != null && (linkObject.cellA == null || linkObject.cellB == null))
+		if (bestLink != null && (bestLink.cellA == null || bestLink.cellB == null))
 		{
-			linkObject = null;
+			bestLink = null;
 		}
-		return linkObject;
+		return bestLink;
 	}
 
 	public void InitLink(LinkObject linkObject)
@@ -147,34 +147,34 @@ public class CellObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectR
 		// A second call does nothing once the cell is destroyed.
 		if (!_destroyed)
 		{
-			_cellTypeObject.gameObject.SetActive(value: false);
+			_cellTypeObject.gameObject.SetActive(false);
 			_destroyed = true;
-			SingletonMonoBehaviour<GlobalManager>.instance.effectManager.PlayCellExplosion(1, base.transform.position);
+			SingletonMonoBehaviour<GlobalManager>.instance.effectManager.PlayCellExplosion(1, transform.position);
 		}
 	}
 
 	public void SaveToBson(BsonObject bsonObject)
 	{
 		bsonObject["idx.number"] = objectIndexNumber;
-		bsonObject["position"] = base.transform.position;
+		bsonObject["position"] = transform.position;
 		bsonObject["sizeType"] = sizeType;
 		// A cell whose type cannot be determined is saved as Common.
-		bsonObject["type"] = (int)(CellTypeUtils.GetCellTypeFromGameObject(base.gameObject) ?? CellType.Common);
-		BsonObject bsonObject2 = cellTypeObject.SerializeToBson();
-		if (bsonObject2 != null)
+		bsonObject["type"] = (int)(CellTypeUtils.GetCellTypeFromGameObject(gameObject) ?? CellType.Common);
+		BsonObject typeObjectData = cellTypeObject.SerializeToBson();
+		if (typeObjectData != null)
 		{
-			bsonObject["typeObjectData"] = bsonObject2;
+			bsonObject["typeObjectData"] = typeObjectData;
 		}
 	}
 
 	public void LoadFromBson(BsonObject bsonObject)
 	{
 		objectIndexNumber = (int)bsonObject["idx.number"];
-		base.transform.position = (Vector3)bsonObject["position"];
+		transform.position = (Vector3)bsonObject["position"];
 		sizeType = (int)bsonObject["sizeType"];
 		CellType type = (CellType)(int)bsonObject["type"];
 		// Loading adds a new type component for the saved type. typeObjectData is optional.
-		CellTypeObject cellTypeObject = (CellTypeObject)base.gameObject.AddComponent(CellTypeUtils.GetCellClrType(type));
+		CellTypeObject cellTypeObject = (CellTypeObject)gameObject.AddComponent(CellTypeUtils.GetCellClrType(type));
 		if (bsonObject.ContainsKey("typeObjectData"))
 		{
 			BsonObject dataSource = (BsonObject)bsonObject["typeObjectData"];
@@ -197,27 +197,27 @@ public class CellObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectR
 		{
 			return null;
 		}
-		float num = 0f;
-		LinkObject linkObject = null;
+		float nearestAngle = 0f;
+		LinkObject nearestLink = null;
 		for (int i = 0; i < _links.Count; i++)
 		{
-			LinkObject linkObject2 = _links[i];
+			LinkObject link = _links[i];
 			// IsOpen is told whether this cell is the link's cellA, so openness depends on
 			// direction.
-			if (hasToBeOpen && !linkObject2.linkTypeObject.IsOpen(linkObject2.cellA == this))
+			if (hasToBeOpen && !link.linkTypeObject.IsOpen(link.cellA == this))
 			{
 				continue;
 			}
-			Vector3 synapseVectorFromCell = linkObject2.GetSynapseVectorFromCell(this);
-			float num2 = Mathf.Abs(Vector2.Angle(rotationVector, synapseVectorFromCell));
-			if (linkObject == null || num > num2)
+			Vector3 synapseVectorFromCell = link.GetSynapseVectorFromCell(this);
+			float angle = Mathf.Abs(Vector2.Angle(rotationVector, synapseVectorFromCell));
+			if (nearestLink == null || nearestAngle > angle)
 			{
 				synapseVector = synapseVectorFromCell;
-				linkObject = linkObject2;
-				num = num2;
+				nearestLink = link;
+				nearestAngle = angle;
 			}
 		}
-		return linkObject;
+		return nearestLink;
 	}
 
 	public bool CheckCanMoveFrom()
