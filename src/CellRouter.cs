@@ -44,13 +44,13 @@ public class CellRouter : CellTypeObject<ICellRouterSkin>
 		float rot = Mathf.Repeat(-(int)startRouterStartOutputDirection * 90 + _rotateSpeed * Time.timeSinceLevelLoad, 360);
 		_outVector = Quaternion.Euler(0, 0, rot) * Vector2.up;
 
-		Vector3 pos;
-		LinkObject link = this.cellObject.FindNearestLink(_outVector, out pos, true);
+		Vector3 outLinkVector;
+		LinkObject link = cellObject.FindNearestLink(_outVector, out outLinkVector, true);
 		// The skin's link marker is refreshed only when the nearest link changes.
 		if (link != _currentOutLink)
 		{
 			_currentOutLink = link;
-			cellSkinInterface.UpdateOutLinkVector(pos);
+			cellSkinInterface.UpdateOutLinkVector(outLinkVector);
 		}
 
 		cellSkinInterface.UpdateRotationVector(_outVector);
@@ -100,10 +100,10 @@ public class CellRouter : CellTypeObject<ICellRouterSkin>
 			timing = CellRouterTimingType.Standard;
 		}
 
-		BsonValue v;
-		if (typeObjectData.TryGetValue("reverse", out v))
+		BsonValue reverseValue;
+		if (typeObjectData.TryGetValue("reverse", out reverseValue))
 		{
-			reverse = v.boolValue;
+			reverse = reverseValue.boolValue;
 		}
 	}
 
