@@ -85,11 +85,11 @@ public class CellTeleport : CellTypeObject<ICellTeleportSkin>
 		Common.ScriptLogger.Log(() => { return string.Format("Teleport: {0} tap gesture", this.transform.name); });
 		if (LevelPlayScript.instance.activeCell != null)
 		{
-			CellTeleport tc = LevelPlayScript.instance.activeCell.GetComponent<CellTeleport>();
-			CellTeleport targetTpc = this.cellObject.cellTypeObject as CellTeleport;
+			CellTeleport activeTeleport = LevelPlayScript.instance.activeCell.GetComponent<CellTeleport>();
+			CellTeleport targetTeleport = this.cellObject.cellTypeObject as CellTeleport;
 			// Instance IDs are compared so tapping the teleport the player already stands on does
 			// nothing.
-			if (tc != null && tc.gameObject.GetInstanceID() != targetTpc.gameObject.GetInstanceID())
+			if (activeTeleport != null && activeTeleport.gameObject.GetInstanceID() != targetTeleport.gameObject.GetInstanceID())
 			{
 				AudioManager.PlaySound(SoundClipType.TeleportMove);
 				LevelPlayScript.instance.GoToCellImmediately(this.cellObject);
