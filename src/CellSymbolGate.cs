@@ -38,8 +38,8 @@ public class CellSymbolGate : CellTypeObject<ICellSymbolGateSkin>
 			cellSkinInterface.UpdateSymbolsCount(symbolCount, true);
 		}
 
-		bool doDestroy = (symbolCount < this.symbolCountRequired);
-		if (!doDestroy)
+		bool isLocked = (symbolCount < this.symbolCountRequired);
+		if (!isLocked)
 		{
 			cellSkinInterface.SetUnlocked(true);
 		}
@@ -51,11 +51,11 @@ public class CellSymbolGate : CellTypeObject<ICellSymbolGateSkin>
 		int symbolCount = LevelPlayScript.instance.SymbolsCount(symbol);
 		// Tested on every entry, so once enough symbols are collected the gate passes with no
 		// further state.
-		bool doDestroy = (symbolCount < this.symbolCountRequired);
-		if (doDestroy)
+		bool isLocked = (symbolCount < this.symbolCountRequired);
+		if (isLocked)
 		{
-			bool playTouch = this.PerformBounceBackMove(SoundClipType.SymbolGateBounceBackMove);
-			if (playTouch)
+			bool bounceStarted = this.PerformBounceBackMove(SoundClipType.SymbolGateBounceBackMove);
+			if (bounceStarted)
 			{
 				this.cellSkinInterface.BounceBackMove();
 			}
