@@ -24,9 +24,9 @@ public class CellLevelEndFace : CellPrefabBase, ICellLevelEndSkin {
 	void UpdateSkewRotation() {
 		// PerlinNoise gives about 0..1; subtracting 0.5 centres it, and the factor 40 makes
 		// roughly ±20 degrees of wobble.
-		float skewRotation = Mathf.PerlinNoise(Time.timeSinceLevelLoad * cPerlinTimeCoef, 0) - 0.5f;
+		float noise = Mathf.PerlinNoise(Time.timeSinceLevelLoad * cPerlinTimeCoef, 0) - 0.5f;
 		// Offset by the skew stored in InitVisual plus a fixed 15 degrees.
-		_animationRoot.localRotation = Quaternion.Euler(0, 0, skewRotation * cPerlinRotationCoefY - _skewRotation + 15f);
+		_animationRoot.localRotation = Quaternion.Euler(0, 0, noise * cPerlinRotationCoefY - _skewRotation + 15f);
 	}
 
 	public void InitVisual (float skewRotation) {
