@@ -146,8 +146,7 @@ public class LinkObject : MonoBehaviour, IIndexedObjectType, IDisableGameObjectR
 			Vector3 posA = cellA.transform.position;
 			Vector3 synapseVector = (cellB.transform.position - posA);
 			
-			Vector3 centerPosition = posA + synapseVector * 0.5f;
-			return centerPosition;
+			return posA + synapseVector * 0.5f;
 			
 		}
 		else {
