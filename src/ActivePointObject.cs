@@ -18,14 +18,13 @@ public class ActivePointObject : MonoBehaviour
 	protected void Awake()
 	{
 		// Sub-points and their trails start hidden. ShowPoint turns them on.
-		GameObject[] array = subPoints;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject subPoint in subPoints)
 		{
-			gameObject.SetActive(value: false);
-			TrailRenderInitHelper component = gameObject.GetComponent<TrailRenderInitHelper>();
-			if (component != null)
+			subPoint.SetActive(value: false);
+			TrailRenderInitHelper trailHelper = subPoint.GetComponent<TrailRenderInitHelper>();
+			if (trailHelper != null)
 			{
-				component.SetTrailEnabled(enabled: false);
+				trailHelper.SetTrailEnabled(enabled: false);
 			}
 		}
 	}
@@ -35,7 +34,7 @@ public class ActivePointObject : MonoBehaviour
 		_animator = GetComponent<Animator>();
 		// The level script is found once. Without one, no events are hooked and Update does
 		// nothing.
-		_levelPlayScript = UnityEngine.Object.FindObjectOfType<LevelPlayScript>();
+		_levelPlayScript = FindObjectOfType<LevelPlayScript>();
 		if (_levelPlayScript != null)
 		{
 			_levelPlayScript.TouchGestureStart += LevelPlayScriptOnTouchGestureStart;
@@ -64,8 +63,8 @@ public class ActivePointObject : MonoBehaviour
 	{
 		// After a tap or a gesture end, the marker stays in move only while a cursor move is still
 		// pending.
-		bool value = _levelPlayScript.activeCursorMoveInfo != null;
-		_animator.SetBool(_hashInMove, value);
+		bool inMove = _levelPlayScript.activeCursorMoveInfo != null;
+		_animator.SetBool(_hashInMove, inMove);
 	}
 
 	private void LevelPlayScriptOnTouchGestureStart()
@@ -79,10 +78,10 @@ public class ActivePointObject : MonoBehaviour
 		{
 			// Base scale is 2, multiplied by the active cell's size. With no active cell, InMove
 			// follows whether a cursor move is pending.
-			float num = 2f;
+			float scale = 2f;
 			if (_levelPlayScript.activeCell != null)
 			{
-				num *= GetScaleForCell(_levelPlayScript.activeCell);
+				scale *= GetScaleForCell(_levelPlayScript.activeCell);
 			}
 			else if (_levelPlayScript.activeCursorMoveInfo != null)
 			{
@@ -92,26 +91,24 @@ public class ActivePointObject : MonoBehaviour
 			{
 				_animator.SetBool(_hashInMove, value: false);
 			}
-			base.transform.localScale = new Vector3(num, num, num);
+			transform.localScale = new Vector3(scale, scale, scale);
 		}
 	}
 
 	private float GetScaleForCell(CellObject cellObject)
 	{
-		float cellSize = cellObject.GetCellSize();
-		return cellSize;
+		return cellObject.GetCellSize();
 	}
 
 	public void ShowPoint()
 	{
-		GameObject[] array = subPoints;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject subPoint in subPoints)
 		{
-			gameObject.SetActive(value: true);
-			TrailRenderInitHelper component = gameObject.GetComponent<TrailRenderInitHelper>();
-			if (component != null)
+			subPoint.SetActive(value: true);
+			TrailRenderInitHelper trailHelper = subPoint.GetComponent<TrailRenderInitHelper>();
+			if (trailHelper != null)
 			{
-				component.SetTrailEnabled(enabled: true);
+				trailHelper.SetTrailEnabled(enabled: true);
 			}
 		}
 	}
