@@ -35,22 +35,22 @@ public class HeatmapVisualScript : MonoBehaviour {
     public void SetData(HeatmapVisualData data) {
         // Removes the earlier groups so repeated calls do not stack duplicate gizmos.
         transform.ClearChildren();
-        var typeGroup = CreateHeatmapTypeGroup(data, "RollOut", item => {
+        var rollOutGroup = CreateHeatmapTypeGroup(data, "RollOut", item => {
             // RollOut points are all drawn at x = 5.5 and moved down by 2.
             item.transform.position = new Vector3(5.5f, item.transform.position.y - 2);
         });
-        typeGroup.gizmoType = HeatmapGizmoType.Box;
-        typeGroup.gizmoSizeBase = 0.4f;
-        typeGroup.gizmoSizeAddBySizeMax = 1.0f;
+        rollOutGroup.gizmoType = HeatmapGizmoType.Box;
+        rollOutGroup.gizmoSizeBase = 0.4f;
+        rollOutGroup.gizmoSizeAddBySizeMax = 1.0f;
 
-        var typeGroup2 = CreateHeatmapTypeGroup(data, "Explosion", item => {
+        var explosionGroup = CreateHeatmapTypeGroup(data, "Explosion", item => {
             // Explosion points are pulled to z = -5 so they draw in front.
             item.transform.position = new Vector3(item.transform.position.x, item.transform.position.y, -5);
         });
-        typeGroup2.gizmoType = HeatmapGizmoType.Sphere;
-        typeGroup2.gizmoSizeBase = 0.4f;
-        typeGroup2.gizmoSizeAddBySizeMax = 1.0f;
-        typeGroup2.alpha = 0.6f;
+        explosionGroup.gizmoType = HeatmapGizmoType.Sphere;
+        explosionGroup.gizmoSizeBase = 0.4f;
+        explosionGroup.gizmoSizeAddBySizeMax = 1.0f;
+        explosionGroup.alpha = 0.6f;
     }
 
     /// <summary>

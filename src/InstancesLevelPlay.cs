@@ -145,10 +145,10 @@ public class InstancesLevelPlay : SingletonMonoBehaviour<InstancesLevelPlay>
 
             if (!isTutorial)
             {
-                LevelPlayInfoCanvas goLevelPlayInfoCanvas = ((GameObject) Instantiate(levelSkin.levelPlayInfoCanvasPrefab.gameObject)).GetComponent<LevelPlayInfoCanvas>();
-                goLevelPlayInfoCanvas.transform.SetParent(_goGuiRoot.transform);
-                goLevelPlayInfoCanvas.transform.localPosition = Vector3.zero;
-                goLevelPlayInfoCanvas.SetCamera();
+                LevelPlayInfoCanvas levelPlayInfoCanvas = ((GameObject) Instantiate(levelSkin.levelPlayInfoCanvasPrefab.gameObject)).GetComponent<LevelPlayInfoCanvas>();
+                levelPlayInfoCanvas.transform.SetParent(_goGuiRoot.transform);
+                levelPlayInfoCanvas.transform.localPosition = Vector3.zero;
+                levelPlayInfoCanvas.SetCamera();
             }
 
             _goGuiRoot.AddComponent<GuiRootScript>();
@@ -163,8 +163,8 @@ public class InstancesLevelPlay : SingletonMonoBehaviour<InstancesLevelPlay>
             CreateEnvironmentRoot();
             // Finds the first TouchController in the scene; CreateEnvironmentRoot above ensures
             // one exists on the root.
-            var pointController = GameObject.FindObjectOfType<TouchController>();
-            pointController.enabled = false;
+            var touchController = GameObject.FindObjectOfType<TouchController>();
+            touchController.enabled = false;
         }  
         
     }

@@ -30,12 +30,12 @@ public class LevelPlayTesting : MonoBehaviour
 
         // Only valid after CreateGamePlayObjects, since the playground may be created by that
         // call.
-        var gameStageData = FindObjectOfType<LevelPlaygroundScript>();
+        var playground = FindObjectOfType<LevelPlaygroundScript>();
         // A negative scroll speed is later clamped to zero in AfterLevelContentLoad, which keeps
         // the level still.
         if (notMove)
         {
-            gameStageData.scrollSpeed = -1;
+            playground.scrollSpeed = -1;
         }
     }
 

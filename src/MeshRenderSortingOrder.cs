@@ -10,10 +10,10 @@ public class MeshRenderSortingOrder : MonoBehaviour
 	/// </summary>
 	protected void Awake()
 	{
-		MeshRenderer component = GetComponent<MeshRenderer>();
-		if (component != null)
+		MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
+		if (meshRenderer != null)
 		{
-			component.sortingOrder = sortingOrder;
+			meshRenderer.sortingOrder = sortingOrder;
 		}
 	}
 }
