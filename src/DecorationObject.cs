@@ -150,8 +150,8 @@ public class DecorationObject : RelativeMovesBase, IIndexedObjectType, IDisableG
 		if (Mathf.Abs(yRelativeFall) < 0.01f)
 		{
 			//but can add additional increment depending on decoration type
-			string yTypeName = decorationType.ToString();
-			if (yTypeName.StartsWith("Planet") || yTypeName.StartsWith("Fog") || yTypeName.StartsWith("Galaxy"))
+			string typeName = decorationType.ToString();
+			if (typeName.StartsWith("Planet") || typeName.StartsWith("Fog") || typeName.StartsWith("Galaxy"))
 			{
 				//galactic objects
 				fallMove = new Vector2(fallMove.x, fallMove.y + 1.5f);
@@ -192,7 +192,7 @@ public class DecorationObject : RelativeMovesBase, IIndexedObjectType, IDisableG
 		if (_isDesignTime) {
 			
 			// z is 1 plus the layer shift: 1.2 for Back, 0.8 for Front, 1 otherwise.
-			transform.position = new Vector3(transform.position.x, transform.position.y, 1f + DecorationLayerUtils.LayerShiftPositionZ(this.layer));
+			transform.position = new Vector3(transform.position.x, transform.position.y, 1f + DecorationLayerUtils.LayerShiftPositionZ(layer));
 			
 			//ensurance of visibility in inherit mode
 			UpdateFakeObject();
@@ -333,7 +333,7 @@ public class DecorationObject : RelativeMovesBase, IIndexedObjectType, IDisableG
 	/// </summary>
 	public void SaveToBson(BsonObject bsonObject) {
 		
-		bsonObject["idx.number"] = this.objectIndexNumber;
+		bsonObject["idx.number"] = objectIndexNumber;
 		bsonObject["type"] = (int)decorationType;
 		bsonObject["typeName"] = decorationType.ToString();
 		bsonObject["layer"] = layer.ToString();
@@ -409,7 +409,7 @@ public class DecorationObject : RelativeMovesBase, IIndexedObjectType, IDisableG
 		transform.position = new Vector3(
 			transform.position.x, 
 			transform.position.y,
-			1f + DecorationLayerUtils.LayerShiftPositionZ(this.layer)); 
+			1f + DecorationLayerUtils.LayerShiftPositionZ(layer)); 
 
 		LoadPlayLook();
 	}

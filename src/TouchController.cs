@@ -103,8 +103,8 @@ public class TouchController : MonoBehaviour
             else
             {
                 // Releasing either touch re-arms the dual gesture.
-                this._dualTouchFired = false;
-                this._dualTouchStartTime = 0;
+                _dualTouchFired = false;
+                _dualTouchStartTime = 0;
             }
         }
         else
@@ -148,8 +148,8 @@ public class TouchController : MonoBehaviour
             }
             else
             {
-                this._dualTouchFired = false;
-                this._dualTouchStartTime = 0;
+                _dualTouchFired = false;
+                _dualTouchStartTime = 0;
             }
         }
     }
@@ -201,10 +201,10 @@ public class TouchController : MonoBehaviour
         if (_touchGesturePathSteps.Count > 1)
         {
             var camera = Camera.main;
-            var step1 = _touchGesturePathSteps[0];
-            var step2 = _touchGesturePathSteps[_touchGesturePathSteps.Count - 1];
-            Vector2 gestureVector = (camera.ScreenToWorldPoint(step2.position) -
-                                camera.ScreenToWorldPoint(step1.position));
+            var firstStep = _touchGesturePathSteps[0];
+            var lastStep = _touchGesturePathSteps[_touchGesturePathSteps.Count - 1];
+            Vector2 gestureVector = (camera.ScreenToWorldPoint(lastStep.position) -
+                                camera.ScreenToWorldPoint(firstStep.position));
 
             // World units: movement of 0.35 or less counts as a tap.
             if (gestureVector.magnitude > 0.35f)
@@ -224,10 +224,10 @@ public class TouchController : MonoBehaviour
             else
             {
                 // tap
-                Ray ray = Camera.main.ScreenPointToRay(step2.position);
+                Ray ray = Camera.main.ScreenPointToRay(lastStep.position);
                 ScriptLogger.Log(() => string.Format("Touch tap: x={0}, y={1}", ray.origin.x, ray.origin.y));
 
-                LevelPlayScript.instance.DoTouchGestureTap(ray.origin, step2.position, camera);
+                LevelPlayScript.instance.DoTouchGestureTap(ray.origin, lastStep.position, camera);
 
 
             }
