@@ -114,7 +114,7 @@ public class LevelPlaygroundScript : MonoBehaviour
         }
 
         // Sorted bottom to top; the lowest cell is the fallback start cell.
-        _cellsByPosition = _cells.Values.OrderBy(go => go.transform.position.y).ToList();
+        _cellsByPosition = _cells.Values.OrderBy(cell => cell.transform.position.y).ToList();
 
         if (cellStart == null && _cellsByPosition != null && _cellsByPosition.Count > 0)
         {
@@ -197,10 +197,10 @@ public class LevelPlaygroundScript : MonoBehaviour
             var cameraPosToEnable = cameraPos + SingletonMonoBehaviour<LevelPlayScript>.instance.sceneWindowSize.y * 1.2f;
             if (cameraPosToEnable > _playGroundObjectsByPositionEnablePos)
             {
-                var xnext = false;
+                var advanced = false;
                 do
                 {
-                    xnext = false;
+                    advanced = false;
                     // Enables queued objects while their appear y lies below the threshold. Stops
                     // at the first that does not, which works because the queue is sorted.
                     if (_playGroundObjectsByPosition.Count > _playGroundObjectsByPositionEnableIndex)
@@ -230,20 +230,20 @@ public class LevelPlaygroundScript : MonoBehaviour
                                     }
                             }
 
-                            xnext = true;
+                            advanced = true;
                         }
                     }
-                } while (xnext);
+                } while (advanced);
             }
 
             // Objects are disabled once they fall 0.4 window heights below the camera.
             var cameraPosToDisable = cameraPos - SingletonMonoBehaviour<LevelPlayScript>.instance.sceneWindowSize.y * 0.4f;
             if (cameraPosToDisable > _playGroundObjectsByPositionDisablePos)
             {
-                var xnext = false;
+                var advanced = false;
                 do
                 {
-                    xnext = false;
+                    advanced = false;
                     if (_playGroundObjectsByPosition.Count > _playGroundObjectsByPositionDisableIndex)
                     {
                         var go = _playGroundObjectsByPosition[_playGroundObjectsByPositionDisableIndex];
@@ -257,7 +257,7 @@ public class LevelPlaygroundScript : MonoBehaviour
                             // The disable cursor skips over decorations without testing them.
                             case GameObjectType.Decoration:
                                 {
-                                    xnext = true;
+                                    advanced = true;
                                     _playGroundObjectsByPositionDisableIndex++;
                                     break;
                                 }
@@ -273,13 +273,13 @@ public class LevelPlaygroundScript : MonoBehaviour
                                     cellObject.DisableLinksCheck(_activeLinks);
                                     _activeCells.Remove(cellObject);
 
-                                    xnext = true;
+                                    advanced = true;
                                 }
 
                                 break;
                         }
                     }
-                } while (xnext);
+                } while (advanced);
             }
 
             // At most one decoration is hidden per frame, which spreads the cost.
