@@ -364,7 +364,7 @@ namespace Shared
 			// The unboxing cast works only when T's underlying type is Int32; any other underlying
 			// type throws InvalidCastException. Numbers with no named member still come back as a
 			// T.
-			return (T)(object)this.int32Value;
+			return (T)(object)int32Value;
 		}
 
 		public static BsonValue FromEnum<T>(T enumValue) where T : struct
@@ -376,8 +376,7 @@ namespace Shared
 
 			// Unboxing to Int32 requires T's underlying type to be Int32, so an enum based on byte
 			// or long throws InvalidCastException here.
-			Int32 tmp = (Int32)(object)enumValue;
-			return (BsonValue)tmp;
+			return (Int32)(object)enumValue;
 		}
 
 		public override string ToString()
