@@ -37,9 +37,8 @@ namespace Shared
 
         public static bool HasKey(string key)
         {
-            var password = GenerateMd5(key);
-            var result = PlayerPrefs.HasKey(password);
-            return result;
+            var hashedKey = GenerateMd5(key);
+            return PlayerPrefs.HasKey(hashedKey);
         }
         
         private static string GenerateMd5(string text)
