@@ -4,7 +4,7 @@ namespace Shared
 {
     public class ShowFpsGuiScript : MonoBehaviour
     {
-        float _timeA;
+        float _countStartTime;
         private float _startTime;
         int _fpsCounter;
         public int lastFps;
@@ -21,19 +21,19 @@ namespace Shared
         void Start()
         {
             _startTime = Time.timeSinceLevelLoad;
-            _timeA = Time.timeSinceLevelLoad;
+            _countStartTime = Time.timeSinceLevelLoad;
         }
 
         void Update()
         {
-            if (Time.timeSinceLevelLoad - _timeA <= 1)
+            if (Time.timeSinceLevelLoad - _countStartTime <= 1)
             {
                 _fpsCounter++;
             }
             else
             {
                 lastFps = _fpsCounter + 1;
-                _timeA = Time.timeSinceLevelLoad;
+                _countStartTime = Time.timeSinceLevelLoad;
                 _fpsCounter = 0;
             }
         }
