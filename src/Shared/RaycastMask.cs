@@ -21,11 +21,11 @@ namespace Shared
             Vector2 localPos;
             RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform) transform, sp, eventCamera,
                                                                     out localPos);
-            var thisSize = new Vector2((localPos.x + thisRectTr.pivot.x*thisRectTr.rect.width)/thisRectTr.rect.width,
+            var normalizedPos = new Vector2((localPos.x + thisRectTr.pivot.x*thisRectTr.rect.width)/thisRectTr.rect.width,
                                        (localPos.y + thisRectTr.pivot.y*thisRectTr.rect.height)/thisRectTr.rect.height);
             var tr = _sprite.textureRect;
-            var x = Mathf.FloorToInt(tr.x + tr.width*thisSize.x);
-            var y = Mathf.FloorToInt(tr.y + tr.height*thisSize.y);
+            var x = Mathf.FloorToInt(tr.x + tr.width*normalizedPos.x);
+            var y = Mathf.FloorToInt(tr.y + tr.height*normalizedPos.y);
             bool result;
             try
             {
