@@ -87,9 +87,7 @@ namespace Services
             // in UTF-8.
             postHeaders.Add("Content-Length", rawPostData.Length.ToString(CultureInfo.InvariantCulture));
 
-            var www = new WWW(cUrlGameServicesScript + "/" + action, rawPostData, postHeaders);
-
-            return www;
+            return new WWW(cUrlGameServicesScript + "/" + action, rawPostData, postHeaders);
         }
 
         /// <summary>
