@@ -178,9 +178,9 @@ namespace Services
             {
                 try
                 {
-                    var request1 = new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "FacebookEmail", email } } };
+                    var request = new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "FacebookEmail", email } } };
 
-                    PlayFabClientAPI.UpdateUserData(request1,
+                    PlayFabClientAPI.UpdateUserData(request,
                         result =>
                         {
                         },
@@ -190,9 +190,9 @@ namespace Services
 
                 try
                 {
-                    var request2 = new UpdateUserTitleDisplayNameRequest { DisplayName = (firstName + " " + lastName).Trim() };
+                    var request = new UpdateUserTitleDisplayNameRequest { DisplayName = (firstName + " " + lastName).Trim() };
 
-                    PlayFabClientAPI.UpdateUserTitleDisplayName(request2,
+                    PlayFabClientAPI.UpdateUserTitleDisplayName(request,
                         result =>
                         {
                         },
