@@ -30,22 +30,22 @@ public static class AfterPlayActionsManager
     private static int _counterShowRequests;
     private static int _counterShown;
 
-    private static float _timeFromLastAdShown;
+    private static float _lastAdShownRealtime;
 
     static AfterPlayActionsManager()
     {
-        _timeFromLastAdShown = Time.realtimeSinceStartup;
+        _lastAdShownRealtime = Time.realtimeSinceStartup;
         UpdateSettings();
     }
 
     public static float timeSinceLastAdShown
     {
-        get { return (Time.realtimeSinceStartup - _timeFromLastAdShown); }
+        get { return (Time.realtimeSinceStartup - _lastAdShownRealtime); }
     }
 
     internal static void SetLastAdShownNow()
     {
-        _timeFromLastAdShown = Time.realtimeSinceStartup;
+        _lastAdShownRealtime = Time.realtimeSinceStartup;
         _counterShowRequestsSuccess = 0;
         _counterShowRequests = 0;
         // Once this is nonzero, the first-time rules in CanShowNextAd stop applying.
@@ -122,7 +122,7 @@ public static class AfterPlayActionsManager
         // thresholds.
         if (Services.AdsManager.noAdsModeEnabled) return false; // disable all ad, save battery on weak devices
 
-        bool resultBool = false;
+        bool adShown = false;
         // Counted before the check so the current request counts toward its own threshold.
         _counterShowRequestsGlobal++;
         if (successGameEnd)
@@ -136,10 +136,10 @@ public static class AfterPlayActionsManager
 
         if (CanShowNextAd(successGameEnd))
         {
-            resultBool = Services.AdsManager.InterstitialAdShow(onDone, onNoAdLoaded);
+            adShown = Services.AdsManager.InterstitialAdShow(onDone, onNoAdLoaded);
         }
 
-        if (resultBool)
+        if (adShown)
         {
             // Reset as soon as a network accepts the show. SetLastAdShownNow resets the counters
             // again on display.
@@ -148,7 +148,7 @@ public static class AfterPlayActionsManager
             _counterShowRequests = 0;
         }
 
-        return resultBool;
+        return adShown;
     }
 
     #endregion
