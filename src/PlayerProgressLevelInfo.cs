@@ -86,7 +86,7 @@ public class PlayerProgressLevelInfo
     /// </summary>
     public PlayerProgressLevelInfo Clone()
     {
-        return (PlayerProgressLevelInfo)this.MemberwiseClone();
+        return (PlayerProgressLevelInfo)MemberwiseClone();
     }
 }
 
@@ -106,14 +106,14 @@ public class PlayerProgressInfo
     /// </summary>
     public PlayerProgressLevelInfo FoceLevelInfo(string levelName)
     {
-        var findParameter = levels.FirstOrDefault(o => o.levelName == levelName);
-        if (findParameter == null)
+        var levelInfo = levels.FirstOrDefault(o => o.levelName == levelName);
+        if (levelInfo == null)
         {
-            findParameter = new PlayerProgressLevelInfo { levelName = levelName };
-            levels = levels.Union(new[] { findParameter }).ToArray();
+            levelInfo = new PlayerProgressLevelInfo { levelName = levelName };
+            levels = levels.Union(new[] { levelInfo }).ToArray();
         }
 
-        return findParameter;
+        return levelInfo;
     }
 
     /// <summary>
