@@ -14,14 +14,14 @@ public static class UnityToastExample
 
         using (var toastExample = new AndroidJavaClass("elralor.csgameplugin.ToastExample"))
         {
-            var context = toastExample.CallStatic<AndroidJavaObject>("instance");
-            context.Call("setContext", currentActivity);
+            var toastPlugin = toastExample.CallStatic<AndroidJavaObject>("instance");
+            toastPlugin.Call("setContext", currentActivity);
 
             // Toasts must be shown on the Android UI thread, so the message is marshalled there.
             // The lambda runs later, after this using block has disposed the plugin class.
             currentActivity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
             {
-                context.Call("showMessage", "This is a Toast message from Calnerex");
+                toastPlugin.Call("showMessage", "This is a Toast message from Calnerex");
             }));
         }
     }
