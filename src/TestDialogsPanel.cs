@@ -156,14 +156,14 @@ public class TestDialogsPanel : MonoBehaviour
 
             case "LevelEndRewardBonusOnly":
 
-                var level102c = new ProgressPathLevel();
-                level102c.levelNumber = 1;
-                level102c.levelFile = "002";
-                level102c.levelBonusType = LevelBonusType.Diamond;
+                var bonusOnlyLevel = new ProgressPathLevel();
+                bonusOnlyLevel.levelNumber = 1;
+                bonusOnlyLevel.levelFile = "002";
+                bonusOnlyLevel.levelBonusType = LevelBonusType.Diamond;
                 // A non empty bonusName marks this as a bonus only level, as the status bar also
                 // treats it.
-                level102c.bonusName = "Ahoj";
-                level102c.rewardBonus = 24;
+                bonusOnlyLevel.bonusName = "Ahoj";
+                bonusOnlyLevel.rewardBonus = 24;
 
 
                 var testLevelEndInfo3 = new TestLevelEndInfo()
@@ -174,7 +174,7 @@ public class TestDialogsPanel : MonoBehaviour
                     gameEndReason = GameEndReason.Success,
                     isFrozen = true,
                     levelId = "1",
-                    levelCurrent = level102c,
+                    levelCurrent = bonusOnlyLevel,
                     levelBonusCompleted = true,
                 };
 
