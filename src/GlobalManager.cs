@@ -418,8 +418,8 @@ public class GlobalManager : SingletonMonoBehaviour<GlobalManager> {
         if (instance._gameAnalyticsObject != null) {
             // Example: title "LevelPlay_3" with level "Level_21" gives
             // "Screen:LevelPlay_3:Level_21"; without a level, "Screen:LevelPlay_3".
-            string str = "Screen:" + (!string.IsNullOrEmpty(levelName) ? (title + ":" + levelName) : title);
-            GameAnalytics.NewDesignEvent(str);
+            string screenEventName = "Screen:" + (!string.IsNullOrEmpty(levelName) ? (title + ":" + levelName) : title);
+            GameAnalytics.NewDesignEvent(screenEventName);
         }
 
         // Flurry Analytics
@@ -668,7 +668,7 @@ public class GlobalManager : SingletonMonoBehaviour<GlobalManager> {
     /// </summary>
     /// <param name="isLevelPlay"></param>
     public void SetLevelPlayState(bool isLevelPlay) {
-        this.isLevelPlayState = isLevelPlay;
+        isLevelPlayState = isLevelPlay;
     }
 
     /// <summary>
@@ -969,13 +969,13 @@ public class GlobalManager : SingletonMonoBehaviour<GlobalManager> {
         var www = new WWW("http://stats-server.example/api/game-stats/info");
         yield return www;
 
-        var serr = www.error;
-        if (string.IsNullOrEmpty(serr)) {
+        var error = www.error;
+        if (string.IsNullOrEmpty(error)) {
             var result = LitJson.JsonMapper.ToObject<LitJson.JsonData>(www.text);
             Debug.Log($"Res: {www.text}");
             Debug.Log($"Data: {result}");
         } else {
-            Debug.Log("Error: " + serr);
+            Debug.Log("Error: " + error);
         }
     }
 
@@ -984,8 +984,8 @@ public class GlobalManager : SingletonMonoBehaviour<GlobalManager> {
     #region Предзагрузка шрифтов (кэшированной текстуры)
 
     void PregenerateFontCache() {
-        if (this.fontsToPregen != null) {
-            for (int i = 0; i < this.fontsToPregen.Length; ++i) {
+        if (fontsToPregen != null) {
+            for (int i = 0; i < fontsToPregen.Length; ++i) {
                 // One coroutine per entry; an entry with a null font would throw inside its
                 // coroutine on the first request and stop only that entry.
                 StartCoroutine(PrecacheFontGlyphs(
