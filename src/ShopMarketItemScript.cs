@@ -21,10 +21,10 @@ public class ShopMarketItemScript : MonoBehaviour
     /// </summary>
     protected void Start()
     {
-        PurchasableVirtualItem pvi = StoreInfo.GetPurchasableItemWithProductId(StoreShopItemHelper.GetShopItemId(storeShopItem)); 
+        PurchasableVirtualItem purchasableItem = StoreInfo.GetPurchasableItemWithProductId(StoreShopItemHelper.GetShopItemId(storeShopItem)); 
 
-        itemNameText.text = pvi.Name;
-        itemDescriptionText.text = Utility.RichTextBoldReplace(pvi.Description);
+        itemNameText.text = purchasableItem.Name;
+        itemDescriptionText.text = Utility.RichTextBoldReplace(purchasableItem.Description);
 
         bool isOwner = false;
         // Only lifetime products can show as owned, and any positive balance counts. Other items
@@ -48,16 +48,16 @@ public class ShopMarketItemScript : MonoBehaviour
         {
             // The item must be bought with market money; any other purchase type makes this cast
             // throw.
-            MarketItem mi = ((PurchaseWithMarket) pvi.PurchaseType).MarketItem;
-            if (!string.IsNullOrEmpty(mi.MarketPriceAndCurrency))
+            MarketItem marketItem = ((PurchaseWithMarket) purchasableItem.PurchaseType).MarketItem;
+            if (!string.IsNullOrEmpty(marketItem.MarketPriceAndCurrency))
             {
                 // price in correct currency
-                itemPriceText.text = mi.MarketPriceAndCurrency;
+                itemPriceText.text = marketItem.MarketPriceAndCurrency;
             }
             else
             {
                 // no result from market: fallback to price in dollars
-                itemPriceText.text = string.Format(CultureInfo.InvariantCulture, "$ {0:N2}", mi.Price);
+                itemPriceText.text = string.Format(CultureInfo.InvariantCulture, "$ {0:N2}", marketItem.Price);
             }
         }
     }
