@@ -19,8 +19,7 @@ public class ShopCanvas : MonoBehaviour
         _boosters = GetComponentsInChildren<ShopBoosterScript>(true);
         foreach (ShopBoosterScript booster in _boosters)
         {
-            ShopBoosterScript boosterScript = booster;
-            boosterScript.GetComponent<Button>().onClick.AddListener(() => CmdAddBooster(boosterScript));
+            booster.GetComponent<Button>().onClick.AddListener(() => CmdAddBooster(booster));
         }
         addCoinsButton.onClick.AddListener(CmdAddCoins);
     }
