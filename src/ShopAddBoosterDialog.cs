@@ -131,7 +131,7 @@ public class ShopAddBoosterDialog : PopupDialogBase
     {
         // The coin shop opens only after this dialog has finished closing, so the two popups do
         // not overlap.
-        this.actionAfterDone = a => 
+        actionAfterDone = a => 
         {
             GlobalManager.instance.ShowDialog<ShopChooseItemDialog>(null);
         };
