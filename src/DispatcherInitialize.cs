@@ -30,8 +30,8 @@ public class DispatcherInitialize : MonoBehaviour
     {
         // A component is created only if none exists in the scene and none has been registered.
         // Its Awake then runs Initialize.
-        var dispatchInitialized = FindObjectOfType<DispatcherInitialize>();
-        if (dispatchInitialized == null && Dispatcher.instance.gameObject == null)
+        var existingInitializer = FindObjectOfType<DispatcherInitialize>();
+        if (existingInitializer == null && Dispatcher.instance.gameObject == null)
         {
             var gameObject = new GameObject();
             gameObject.AddComponent<DispatcherInitialize>();
