@@ -22,12 +22,12 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            var rect = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t));
-            var transform = rect == null ? new Transform() : (Transform)Activator.CreateInstance(rect);
+            var transformType = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t));
+            var transform = transformType == null ? new Transform() : (Transform)Activator.CreateInstance(transformType);
             transform.gameObject = this;
             this.components.Add(transform);
             Engine.Register(this);
-            foreach (var type in components.Where(t => t != rect))
+            foreach (var type in components.Where(t => t != transformType))
             {
                 AddComponent(type);
             }

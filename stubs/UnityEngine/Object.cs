@@ -130,12 +130,11 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            var copy = (T)Clone(original, null, go =>
+            return (T)Clone(original, null, go =>
             {
                 go.transform.position = position;
                 go.transform.rotation = rotation;
             });
-            return copy;
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
