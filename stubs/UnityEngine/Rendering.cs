@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's rendering, camera, animation and particle types (Unity engine is not available here): a
 // renderer is not rebuilt, so these hold the fields the scripts set and read. Camera projects as an orthographic camera.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -171,9 +170,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        internal readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
-        public int currentState;
-
         public static int StringToHash(string name)
         {
             var hash = 17;
@@ -186,17 +182,14 @@ namespace UnityEngine
 
         public void SetBool(int id, bool value)
         {
-            parameters[id] = value;
         }
 
         public void SetTrigger(int id)
         {
-            parameters[id] = true;
         }
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
-            currentState = stateNameHash;
         }
     }
 
