@@ -14,7 +14,7 @@ namespace GameAnalyticsSDK
         // Test-only, not part of the SDK: every event call, as (method name, arguments), in order.
         public static readonly List<(string method, object[] args)> standInCalls = new List<(string method, object[] args)>();
 
-        public static GameAnalyticsSettings SettingsGA { get; } = new GameAnalyticsSettings();
+        public static Setup.Settings SettingsGA { get; } = new Setup.Settings();
 
         public static void NewBusinessEvent(string currency, int amount, string itemType, string itemId, string cartType)
         {
@@ -48,8 +48,11 @@ namespace GameAnalyticsSDK
             standInCalls.Add(("NewResourceEvent", new object[] { flowType, currency, amount, itemType, itemId }));
         }
     }
+}
 
-    public class GameAnalyticsSettings
+namespace GameAnalyticsSDK.Setup
+{
+    public class Settings
     {
         // One build string per platform: [0] iOS, [1] Android.
         public readonly string[] Build = new string[2];
